@@ -1,0 +1,80 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Tutorial overlay that fades in one second after setup and fades out on the first shot.
+/// </summary>
+public class OpponentTutorialObjectBuilder : LevelObjectBuilder
+{
+    bool shot = false;
+    string tutorialId;
+    public TMPro.TextMeshPro text;
+    public GameObject arrowRight;
+    public GameObject arrowLeft;
+
+	/// <summary>
+	/// Zero-length tweens hide the arrows and text at once, so nothing shows before the delayed
+	/// fade-in.
+	/// </summary>
+	void Start()
+	{
+		LeanTween.alpha(arrowRight, 0f, 0f);
+        LeanTween.alpha(arrowLeft, 0f, 0f);
+		LeanTween.value(text.gameObject, (val) =>
+		{
+			text.faceColor = new Color(0f, 0f, 0f, val);
+		}, 1f, 0f, 0f);
+	}
+
+    public override void enhance(GameObject lvlObj, LevelObjectModel obj, LevelController ctrl)
+    {
+        try
+        {
+            text.text = Mgl.I18n.Instance.__("opponentTut", CurrentLevelModel.i.level.winReq.goals.ToString());
+            tutorialId = obj.GetStringProp("tutorialId");
+            Scale(obj.scale);
+			// A shot within the first second starts the fade-out, and the delayed fade-in can then
+			// run after it and show the overlay again.
+			LeanTween.delayedCall(1f, () =>
+			{
+				LeanTween.alpha(arrowRight, 1f, 0.3f);
+                LeanTween.alpha(arrowLeft, 1f, 0.3f);
+				LeanTween.value(text.gameObject, (val) =>
+				{
+					text.faceColor = new Color(0f, 0f, 0f, val);
+				}, 0f, 1f, 0.3f);
+			});
+            // Added to a static event and never removed; the shot flag keeps the log and fade-out
+            // to the first shot.
+            ProxyDragAndShoot.onShoot += () =>
+            {
+                if (!shot)
+                {
+                    shot = true;
+                    GameConnect.LogTutorial(new TutorialModel(tutorialId));
+                    LeanTween.alpha(arrowRight, 0f, 0.6f);
+                    LeanTween.alpha(arrowLeft, 0f, 0.6f);
+                    LeanTween.value(text.gameObject, (val) =>
+                    {
+                        text.faceColor = new Color(0f, 0f, 0f, val);
+                    }, 1f, 0f, 0.6f);
+                }
+            };
+        }
+        catch (Exception e)
+        {
+
+        }
+        finally { }
+    }
+
+    public override LevelObjectModel exportModel(GameObject lvlObj)
+    {
+        return new LevelObjectModel()
+        {
+            objectType = "OpponentTutorial",
+            position = new PositionModel(lvlObj.transform.localPosition),
+            scale = scale
+        };
+    }
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// A platform name paired with its access token.
+/// </summary>
+public class PlatformModel {
+	public string platform;
+	public string token;
+
+	public PlatformModel(string platform, string token) {
+		this.platform = platform;
+		this.token = token;
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using MEC;
+
+/// <summary>
+/// Empty component.
+/// </summary>
+public class PopupsHost:MonoBehaviour
+{}
