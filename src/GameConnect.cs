@@ -48,8 +48,8 @@ public class GameConnect : MonoBehaviour {
 		// cannot be dismissed is shown, and after 5 seconds a fresh coroutine repeats it. There is
 		// no attempt limit, so the promise stays pending until a non-empty response arrives.
 		if (www.text == string.Empty) {
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
-			Nav.ShowPopup(Popups.NO_CONNECTION, cancelable: false, overlay: true);
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
+			Nav.ShowPopup(Popups.NO_CONNECTION, false, true);
 			yield return new WaitForSeconds(5f);
 			// The retry starts on the singleton so it runs on the surviving instance.
 			i.StartCoroutine(i.GetSeasonsReq(promise, from, to));
@@ -83,8 +83,8 @@ public class GameConnect : MonoBehaviour {
 		yield return www;
 		Utils.PrintWWW(www);
 		if (www.text == string.Empty) {
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
-			Nav.ShowPopup(Popups.NO_CONNECTION, cancelable: false, overlay: true);
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
+			Nav.ShowPopup(Popups.NO_CONNECTION, false, true);
 			yield return new WaitForSeconds(5f);
 			i.StartCoroutine(i.StartGameReq(promise));
 			yield break;
@@ -114,8 +114,8 @@ public class GameConnect : MonoBehaviour {
 		yield return www;
 		Utils.PrintWWW(www);
 		if (www.text == string.Empty) {
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
-			Nav.ShowPopup(Popups.NO_CONNECTION, cancelable: false, overlay: true);
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
+			Nav.ShowPopup(Popups.NO_CONNECTION, false, true);
 			yield return new WaitForSeconds(5f);
 			i.StartCoroutine(i.EndGameReq(promise));
 			yield break;
@@ -144,8 +144,8 @@ public class GameConnect : MonoBehaviour {
 		yield return www;
 		Utils.PrintWWW(www);
 		if (www.text == string.Empty) {
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
-			Nav.ShowPopup(Popups.NO_CONNECTION, cancelable: false, overlay: true);
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
+			Nav.ShowPopup(Popups.NO_CONNECTION, false, true);
 			yield return new WaitForSeconds(5f);
 			i.StartCoroutine(i.GetLevelsReq(promise, from, to));
 			yield break;
@@ -182,8 +182,8 @@ public class GameConnect : MonoBehaviour {
 		yield return www;
 		Utils.PrintWWW(www);
 		if (www.text == string.Empty) {
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
-			Nav.ShowPopup(Popups.NO_CONNECTION, cancelable: false, overlay: true);
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
+			Nav.ShowPopup(Popups.NO_CONNECTION, false, true);
 			yield return new WaitForSeconds(5f);
 			i.StartCoroutine(i.GetLevelReq(promise, map, lvl));
 			yield break;
@@ -233,8 +233,8 @@ public class GameConnect : MonoBehaviour {
 		yield return www;
 		Utils.PrintWWW(www);
 		if (www.text == string.Empty) {
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
-			Nav.ShowPopup(Popups.NO_CONNECTION, cancelable: false, overlay: true);
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
+			Nav.ShowPopup(Popups.NO_CONNECTION, false, true);
 			yield return new WaitForSeconds(5f);
 			i.StartCoroutine(i.StartLevelReq(promise));
 			yield break;
@@ -273,8 +273,8 @@ public class GameConnect : MonoBehaviour {
 		Utils.PrintWWW(www);
 		if (www.text == string.Empty) {
 			// The failed payload is logged along with the error.
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error, data));
-			Nav.ShowPopup(Popups.NO_CONNECTION, cancelable: false, overlay: true);
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error, data));
+			Nav.ShowPopup(Popups.NO_CONNECTION, false, true);
 			yield return new WaitForSeconds(5f);
 			i.StartCoroutine(i.EndLevelReq(promise));
 			yield break;
@@ -317,8 +317,8 @@ public class GameConnect : MonoBehaviour {
 		yield return www;
 		Utils.PrintWWW(www);
 		if (www.text == string.Empty) {
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
-			Nav.ShowPopup(Popups.NO_CONNECTION, cancelable: false, overlay: true);
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
+			Nav.ShowPopup(Popups.NO_CONNECTION, false, true);
 			yield return new WaitForSeconds(5f);
 			i.StartCoroutine(i.BuyExtenderReq(promise, type, idx));
 			yield break;
@@ -363,8 +363,8 @@ public class GameConnect : MonoBehaviour {
 		yield return www;
 		Utils.PrintWWW(www);
 		if (www.text == string.Empty) {
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
-			Nav.ShowPopup(Popups.NO_CONNECTION, cancelable: false, overlay: true);
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
+			Nav.ShowPopup(Popups.NO_CONNECTION, false, true);
 			yield return new WaitForSeconds(5f);
 			i.StartCoroutine(i.GetShopItemsReq(promise));
 			yield break;
@@ -430,8 +430,8 @@ public class GameConnect : MonoBehaviour {
 		yield return www;
 		Utils.PrintWWW(www);
 		if (www.text == string.Empty) {
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
-			Nav.ShowPopup(Popups.NO_CONNECTION, cancelable: false, overlay: true);
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
+			Nav.ShowPopup(Popups.NO_CONNECTION, false, true);
 			yield return new WaitForSeconds(5f);
 			i.StartCoroutine(i.BuyItemReq(promise, item, receipt));
 			yield break;
@@ -462,8 +462,8 @@ public class GameConnect : MonoBehaviour {
 		yield return www;
 		Utils.PrintWWW(www);
 		if (www.text == string.Empty) {
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
-			Nav.ShowPopup(Popups.NO_CONNECTION, cancelable: false, overlay: true);
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
+			Nav.ShowPopup(Popups.NO_CONNECTION, false, true);
 			yield return new WaitForSeconds(5f);
 			i.StartCoroutine(i.CollectItemsReq(promise, items));
 			yield break;
@@ -510,8 +510,8 @@ public class GameConnect : MonoBehaviour {
 		yield return www;
 		Utils.PrintWWW(www);
 		if (www.text == string.Empty) {
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
-			Nav.ShowPopup(Popups.NO_CONNECTION, cancelable: false, overlay: true);
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
+			Nav.ShowPopup(Popups.NO_CONNECTION, false, true);
 			yield return new WaitForSeconds(5f);
 			i.StartCoroutine(i.GetTutorialReq(promise, tutorial));
 			yield break;
@@ -547,8 +547,8 @@ public class GameConnect : MonoBehaviour {
 		yield return www;
 		Utils.PrintWWW(www);
 		if (www.text == string.Empty) {
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
-			Nav.ShowPopup(Popups.NO_CONNECTION, cancelable: false, overlay: true);
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
+			Nav.ShowPopup(Popups.NO_CONNECTION, false, true);
 			yield return new WaitForSeconds(5f);
 			i.StartCoroutine(i.LogTutorialReq(promise, tutorial));
 			yield break;
@@ -581,8 +581,8 @@ public class GameConnect : MonoBehaviour {
 		yield return www;
 		Utils.PrintWWW(www);
 		if (www.text == string.Empty) {
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
-			Nav.ShowPopup(Popups.NO_CONNECTION, cancelable: false, overlay: true);
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
+			Nav.ShowPopup(Popups.NO_CONNECTION, false, true);
 			yield return new WaitForSeconds(5f);
 			i.StartCoroutine(i.GetLeaderBoardReq(promise, level));
 			yield break;
@@ -619,8 +619,8 @@ public class GameConnect : MonoBehaviour {
 		yield return www;
 		Utils.PrintWWW(www);
 		if (www.text == string.Empty) {
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
-			Nav.ShowPopup(Popups.NO_CONNECTION, cancelable: false, overlay: true);
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
+			Nav.ShowPopup(Popups.NO_CONNECTION, false, true);
 			yield return new WaitForSeconds(5f);
 			i.StartCoroutine(i.GetPlayersReq(promise, cache));
 			yield break;
@@ -657,7 +657,7 @@ public class GameConnect : MonoBehaviour {
 		// rejected on this single attempt.
 		if (www.text == string.Empty) {
 			// no retry: let train player continue to show modal
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
 		}
 		try {
 			TrainingResponse res = Utils.FromJson<TrainingResponse>(www.text);
@@ -690,7 +690,7 @@ public class GameConnect : MonoBehaviour {
 		Utils.PrintWWW(www);
 		if (www.text == string.Empty) {
 			// no retry: let train player continue to show modal
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
+			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error));
 		}
 		try {
 			TrainingResponse res = Utils.FromJson<TrainingResponse>(www.text);

@@ -50,6 +50,11 @@ public static class GlobalConfig
         var ini = Utils.ReadINI("globalConfig");
         version = ini["version"];
         teamCode = ini["team"];
+        // The "server" setting points every address at one server, e.g. the stand-in on this machine.
+        if (ini.ContainsKey("server"))
+        {
+            mockUrl = devUrl = prodUrl = ini["server"];
+        }
         var res = Resources.Load("Team/config") as TextAsset;
         teamProps = Utils.FromJson<TeamProps>(res.text);
         team = teamProps.team;

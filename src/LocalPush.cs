@@ -34,7 +34,7 @@ public class LocalPush
 			if ( !sentLocalPushes.ContainsKey( id ) ) {
 				if ( GlobalConfig.debug ) Debug.Log("[LOCALPUSH] Schedule => " + Utils.ToJson( this ) );
 				Manager.Instance.ScheduleNotification( fireDate, title, message, id, userData, profile );
-				Dorsavia.TrackEvent( new PushSentEvent( this.type, this.message, 1 ) );
+				Coola.TrackEvent( new PushSentEvent( this.type, this.message, 1 ) );
 				sentLocalPushes.Add( id, this );
 				StoreSentLocalPushes();
 			}
@@ -49,7 +49,7 @@ public class LocalPush
 		try
 		{
 			if ( sentLocalPushes.ContainsKey( id ) ) {
-				Dorsavia.TrackEvent( new PushSentEvent( this.type, this.message, -1 ) );
+				Coola.TrackEvent( new PushSentEvent( this.type, this.message, -1 ) );
 				sentLocalPushes.Remove( id );
 			}
 			Manager.Instance.CancelNotification( id );
@@ -104,7 +104,7 @@ public class LocalPush
 	}
 
 	public static void ReportClicked( string nType, string text ) {
-		Dorsavia.TrackEvent( new PushOpenedEvent( nType, text ) );
+		Coola.TrackEvent( new PushOpenedEvent( nType, text ) );
 	}
 
 	public static Dictionary<int, LocalPush> ValidLocalPushes( Dictionary<int, LocalPush> current ) {

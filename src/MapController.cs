@@ -57,7 +57,7 @@ public class MapController : MonoBehaviour
     // The picture starts hidden and is shown on the first Update, one frame after Start.
     LeanTween.alpha(profilePic, 0f, 0);
 
-    Dorsavia.UiAction("scene-start-map");
+    Coola.UiAction("scene-start-map");
     // Once the splash scene has been visited, the game state is treated as ready and the guest
     // login is skipped.
     isReady = State.beenToSplash || isReady;
@@ -95,7 +95,7 @@ public class MapController : MonoBehaviour
   private void Init() {
     try {
       Nav.currentScene = "Map";
-      Dorsavia.TrackEvent(new PageVisitEvent("map"));
+      Coola.TrackEvent(new PageVisitEvent("map"));
       TransitionController.Hide(0);
       // onReady fires only on the first transition to ready, since a later Init finds isReady
       // already set.

@@ -59,7 +59,7 @@ public class MoreMovesPopupController : Popup {
     Ads.Show(
       new BuyMovesVideo(),
       () => { 
-          Dorsavia.TrackEvent(new ExtenderOutcomeEvent("moves", "video"));
+          Coola.TrackEvent(new ExtenderOutcomeEvent("moves", "video"));
         ProcessBuy(CurrentLevelModel.i.level.nextMoreMoves.movesIncent);
       },
       () => { });
@@ -72,7 +72,7 @@ public class MoreMovesPopupController : Popup {
   private static void ProcessBuy(int moves) {
     CurrentLevelModel.i.movesLeft += moves;
     Nav.HidePopup(Popups.MORE_MOVES);
-    CurrentLevelModel.i.EndPlay(Time.time); Dorsavia.TrackEvent(new EndPlayEvent());
+    CurrentLevelModel.i.EndPlay(Time.time); Coola.TrackEvent(new EndPlayEvent());
     CurrentLevelModel.i.level.BoughtMoves();
     CurrentLevelCtxHolder.Rebind();
     if (buyAction != null) {
@@ -80,7 +80,7 @@ public class MoreMovesPopupController : Popup {
     }
     // Incremented after buyAction, so the next ShowAd sees the updated count.
     CurrentLevelModel.i.extendersUsed++;
-    CurrentLevelModel.i.StartPlay(Time.time); Dorsavia.TrackEvent(new StartPlayEvent());
+    CurrentLevelModel.i.StartPlay(Time.time); Coola.TrackEvent(new StartPlayEvent());
   }
 
   private static void DoBuy() {
@@ -93,8 +93,8 @@ public class MoreMovesPopupController : Popup {
         "moves", 
         CurrentLevelModel.i.level.nextMoreMovesIdx)
         .Done(li => {
-          Dorsavia.TrackEvent(new VirtualPurchaseEvent(VirtualItem.moves, moves, cost));
-          Dorsavia.TrackEvent(new ExtenderOutcomeEvent("moves", "chips"));
+          Coola.TrackEvent(new VirtualPurchaseEvent(VirtualItem.moves, moves, cost));
+          Coola.TrackEvent(new ExtenderOutcomeEvent("moves", "chips"));
           ProcessBuy(moves);
         },
           ex => {
@@ -131,7 +131,7 @@ public class MoreMovesPopupController : Popup {
   }
 
   void GiveUp() {
-    Dorsavia.TrackEvent(new ExtenderOutcomeEvent("moves", "give_up"));
+    Coola.TrackEvent(new ExtenderOutcomeEvent("moves", "give_up"));
     Nav.HidePopup(Popups.MORE_MOVES);
     if (giveUpAction != null) {
       giveUpAction();

@@ -54,7 +54,7 @@ public class MoreTimePopupController : Popup {
     Ads.Show(
       new BuyTimeVideo(),
       () => { 
-          Dorsavia.TrackEvent(new ExtenderOutcomeEvent("time", "video"));
+          Coola.TrackEvent(new ExtenderOutcomeEvent("time", "video"));
         ProcessBuy(CurrentLevelModel.i.level.nextMoreTime.timeIncent);
       },
       () => { });
@@ -65,7 +65,7 @@ public class MoreTimePopupController : Popup {
     // the new countdown.
     CurrentLevelModel.i.timeGiven = time;
     Nav.HidePopup(Popups.MORE_TIME);
-    CurrentLevelModel.i.EndPlay(Time.time); Dorsavia.TrackEvent(new EndPlayEvent());
+    CurrentLevelModel.i.EndPlay(Time.time); Coola.TrackEvent(new EndPlayEvent());
     // The result is cleared to NONE so the level's timeout no longer counts as a finished result.
     CurrentLevelModel.i.result = LevelResult.NONE;
     CurrentLevelModel.i.level.BoughtTime();
@@ -74,7 +74,7 @@ public class MoreTimePopupController : Popup {
       buyAction();
     }
     CurrentLevelModel.i.extendersUsed++;
-    CurrentLevelModel.i.StartPlay(Time.time); Dorsavia.TrackEvent(new StartPlayEvent());
+    CurrentLevelModel.i.StartPlay(Time.time); Coola.TrackEvent(new StartPlayEvent());
     // Set after StartPlay so the countdown measures from the resumed play.
     CurrentLevelModel.i.timerStartTime = Time.time;
   }
@@ -89,8 +89,8 @@ public class MoreTimePopupController : Popup {
         "time",
         CurrentLevelModel.i.level.nextMoreTimeIdx)
         .Done(cmdl1 => { 
-          Dorsavia.TrackEvent(new VirtualPurchaseEvent(VirtualItem.time, time, cost));
-          Dorsavia.TrackEvent(new ExtenderOutcomeEvent("time", "chips"));
+          Coola.TrackEvent(new VirtualPurchaseEvent(VirtualItem.time, time, cost));
+          Coola.TrackEvent(new ExtenderOutcomeEvent("time", "chips"));
           ProcessBuy(time);
         },
           ex => {
@@ -125,7 +125,7 @@ public class MoreTimePopupController : Popup {
   }
 
   void GiveUp() {
-    Dorsavia.TrackEvent(new ExtenderOutcomeEvent("time", "give_up"));
+    Coola.TrackEvent(new ExtenderOutcomeEvent("time", "give_up"));
     // Clears the pending one-time callback before hiding, so it does not fire after giving up.
     oneTimeOnPerformed = null;
     Nav.HidePopup(Popups.MORE_TIME);

@@ -71,7 +71,7 @@ public class ProxyDragAndShoot : MonoBehaviour
 				}
 				catch (System.Exception e)
 				{
-					Dorsavia.TrackEvent(new ErrorEvent(ErrorType.client_error, "ChooseUnit-Loop", e, new Hashtable() {
+					Coola.TrackEvent(new ErrorEvent(ErrorType.client_error, "ChooseUnit-Loop", e, new Hashtable() {
 						{"player is null", player == null},
 						{"ctrl is null", ctrl == null},
 					}));
@@ -99,7 +99,7 @@ public class ProxyDragAndShoot : MonoBehaviour
 		}
 		catch (System.Exception e)
 		{
-			Dorsavia.TrackEvent(new ErrorEvent(ErrorType.client_error, "ChooseUnit", e, new Hashtable() {
+			Coola.TrackEvent(new ErrorEvent(ErrorType.client_error, "ChooseUnit", e, new Hashtable() {
 
 			}));
 		}

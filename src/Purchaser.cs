@@ -191,7 +191,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 			} catch ( System.Exception e ) {
 				receipt.receipt = "fake-reciept";
 				receipt.orderId = "fake-orderid";
-				if ( GlobalConfig.isProd ) Dorsavia.TrackEvent( new ErrorEvent( ErrorType.bad_inapp_response, "purchaser_reciept", e, json ) );
+				if ( GlobalConfig.isProd ) Coola.TrackEvent( new ErrorEvent( ErrorType.bad_inapp_response, "purchaser_reciept", e, json ) );
 			}
 			receipt.debug = !GlobalConfig.isProd;
 			receipt.packageName = GlobalConfig.teamProps.appBundle;

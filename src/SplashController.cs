@@ -31,7 +31,7 @@ public class SplashController : MonoBehaviour
         if (UserModel.i != null && UserModel.i.id != null)
         {
             Debug.Log("SPLASH logging in");
-            LoginApi(UserModel.i.fabulaAccessToken);
+            LoginApi(UserModel.i.dramenoAccessToken);
         }
         else
         {
@@ -73,7 +73,7 @@ public class SplashController : MonoBehaviour
                 UserConnect.LoginApi(
                     new LoginModel()
                         .SetPlatform("fabula")
-                        .SetFabulaAccessToken(fabulaAccessToken)
+                        .SetDramenoAccessToken(fabulaAccessToken)
                 )
                     .Done((user) =>
                     {

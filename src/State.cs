@@ -131,16 +131,16 @@ public class State : MonoBehaviour
         } else if (parameters.Count > 0) {
           Debug.Log ("[BRANCH] Branch initializing") ;
           try {
-            if (!Dorsavia.sessionProps.ContainsKey("branch_initialized")) {
-              Dorsavia.sessionProps.Add("branch_initialized", true) ;
+            if (!Coola.sessionProps.ContainsKey("branch_initialized")) {
+              Coola.sessionProps.Add("branch_initialized", true) ;
               foreach (var key in parameters.Keys) {
                 // "+" and "~" are stripped: "+referrer" is stored as "branch_referrer".
                 var nkey = key.Replace("+", string.Empty).Replace("~", string.Empty) ;
-                Dorsavia.sessionProps.Add("branch_" + nkey, parameters[key]) ;
+                Coola.sessionProps.Add("branch_" + nkey, parameters[key]) ;
                 Debug.Log("[BRANCH] added param " + nkey + "=" + parameters[key]);
               }
               if (parameters.ContainsKey("+referrer")) {
-                Dorsavia.sessionProps.Add("{u}referrer", parameters["+referrer"]) ;
+                Coola.sessionProps.Add("{u}referrer", parameters["+referrer"]) ;
               }
             } else {
               Debug.Log ("[BRANCH] Branch already initialized") ;
@@ -301,7 +301,7 @@ public class State : MonoBehaviour
 
   void OnApplicationQuit ()
   {
-    Dorsavia.TrackEvent(new QuitEvent ()) ;
-    Dorsavia.SendBacklog () ;
+    Coola.TrackEvent(new QuitEvent ()) ;
+    Coola.SendBacklog () ;
   }
 }

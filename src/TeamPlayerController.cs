@@ -111,7 +111,7 @@ public class TeamPlayerController : MonoBehaviour {
         player.training.completeNowChipsCost = player.upgrades.GetUpgrade(player.level).trainingChipsCost;
         player.training.completionToken = false;
         ctx.Bind(player);
-        Dorsavia.TrackEvent(new TrainingStarted(player));
+        Coola.TrackEvent(new TrainingStarted(player));
 
         StartCoroutine(TrainingClock());
         GameConnect.TrainPlayer(player.playerId);
@@ -133,7 +133,7 @@ public class TeamPlayerController : MonoBehaviour {
         if (UserModel.i.gameState.chips >= player.currentFinishNowCost) {
             var push = new UpgradeReadyPush(player);
             push.Cancel();
-            Dorsavia.TrackEvent(new TrainingFinishNow(player));
+            Coola.TrackEvent(new TrainingFinishNow(player));
             DoBuy();
         } else {
             OutOfChips(player.training.completeNowChipsCost);
@@ -190,7 +190,7 @@ public class TeamPlayerController : MonoBehaviour {
                 // upgrade's price.
                 if (!player.isFinishedUpgrading) {
                     player.level = player.level + 1;
-                    Dorsavia.TrackEvent(new TrainingFinished(player));
+                    Coola.TrackEvent(new TrainingFinished(player));
                     player.training.trainingTimeLeftInSec = player.upgrades.GetUpgrade(player.level).trainingTimeInSec;
                     player.training.completeNowChipsCost = player.upgrades.GetUpgrade(player.level).trainingChipsCost;
                 }

@@ -212,7 +212,7 @@ public class UserConnect : MonoBehaviour
 		if (@string != null && @string != string.Empty)
 		{
 			UserModel userModel = JsonConvert.DeserializeObject<UserModel>(@string);
-			return userModel.fabulaAccessToken;
+			return userModel.dramenoAccessToken;
 		}
 		return null;
 	}
@@ -226,7 +226,7 @@ public class UserConnect : MonoBehaviour
 		string fabToken = ExtractFabToken();
 		if (fabToken != null)
 		{
-			login.SetFabulaAccessToken(fabToken);
+			login.SetDramenoAccessToken(fabToken);
 		}
 		login.SetClientVersion(GlobalConfig.version);
 		Promise<UserModel> promise = new Promise<UserModel>();

@@ -1,0 +1,6 @@
+public enum PlayEventType
+{
+	goal,
+	playerShot,
+	playerHitBall
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Only named by using C = StringConstants.
+/// </summary>
+public static class StringConstants
+{
+}

@@ -1,0 +1,6 @@
+public enum VirtualItem
+{
+	moves,
+	time,
+	upgrade
+}
