@@ -177,7 +177,12 @@ public static class Program
             button.onClick.Invoke();
             return;
         }
+        // Like a pointer event, a click on an object reaches the handlers on it or, failing those, on what it holds.
         IPointerClickHandler[] handlers = go.GetComponents<IPointerClickHandler>();
+        if (handlers.Length == 0)
+        {
+            handlers = go.GetComponentsInChildren<IPointerClickHandler>().Take(1).ToArray();
+        }
         foreach (IPointerClickHandler h in handlers)
         {
             Guard(() => h.OnPointerClick(new PointerEventData()));

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Scenes
 {
@@ -18,7 +19,45 @@ public static class Scenes
             Create(typeof(LoginController));
             Create(typeof(TransitionController));
         },
+        ["Map"] = () =>
+        {
+            Create(typeof(MapController));
+            Create(typeof(PopupsHost));
+            Create(typeof(TransitionController));
+            Transform viewport = new GameObject("MapViewport").transform;
+            Transform content = new GameObject("MapContent").transform;
+            content.SetParent(viewport, false);
+            GameObject prev = null;
+            for (int n = 1; n <= LevelsList.maxLevel; n++)
+            {
+                GameObject placer = new GameObject("Level" + n, typeof(MapLevelPlacer));
+                placer.transform.SetParent(content, false);
+                placer.GetComponent<MapLevelPlacer>().level = n;
+                placer.GetComponent<MapLevelPlacer>().prevLevel = prev;
+                prev = placer;
+            }
+            Create(typeof(TeamIndicController));
+            GameObject pic = Create(typeof(ProfilePicController));
+            pic.GetComponent<ProfilePicController>().fbImage = Child(pic, "fbImage", typeof(Button));
+            Create(typeof(BuyChipsController));
+            PowerMeter();
+        },
     };
+
+    // The lives meter, its cells laid out in a row.
+    static void PowerMeter()
+    {
+        GameObject meter = Create(typeof(PowerMeterController));
+        meter.GetComponent<PowerMeterController>().cells = Child(meter, "cells", typeof(HorizontalLayoutGroup)).transform;
+    }
+
+    // A child of a scene object, holding the given components.
+    static GameObject Child(GameObject parent, string name, params Type[] components)
+    {
+        GameObject child = new GameObject(name, components);
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
 
     // Sets a scene up: its main camera, then the table's objects. False for a scene not in the table.
     public static bool Setup(string name)

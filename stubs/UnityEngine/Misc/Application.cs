@@ -11,7 +11,20 @@ namespace UnityEngine
 
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        // The machine's language, as a device reports its own.
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                switch (System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName)
+                {
+                    case "en": return SystemLanguage.English;
+                    case "es": return SystemLanguage.Spanish;
+                    case "fr": return SystemLanguage.French;
+                    default: return SystemLanguage.Unknown;
+                }
+            }
+        }
 
         public static void Quit()
         {
@@ -37,6 +50,7 @@ namespace UnityEngine
     public enum SystemLanguage
     {
         English = 10,
+        French = 14,
         Spanish = 34,
         Unknown = 42
     }

@@ -357,17 +357,18 @@ namespace UnityEngine
         static void EndOfFrame()
         {
             Input.EndFrame();
-            while (destroyQueue.Count > 0)
-            {
-                Object obj = destroyQueue[0];
-                destroyQueue.RemoveAt(0);
-                DestroyNow(obj);
-            }
             if (pendingScene != null)
             {
                 string name = pendingScene;
                 pendingScene = null;
                 LoadScene(name);
+            }
+            // After a load too: what the new scene's Awake destroys is gone before its first Start.
+            while (destroyQueue.Count > 0)
+            {
+                Object obj = destroyQueue[0];
+                destroyQueue.RemoveAt(0);
+                DestroyNow(obj);
             }
         }
 

@@ -60,7 +60,8 @@ namespace UnityEngine
                 }
                 else if (typeof(Component).IsAssignableFrom(ft))
                 {
-                    if (ft.IsAbstract || chain.Contains(ft))
+                    // A game script is no blank: the code that builds its owner hands it in.
+                    if (ft.IsAbstract || chain.Contains(ft) || ft.Assembly != stubs)
                     {
                         continue;
                     }

@@ -1,0 +1,39 @@
+using System.Globalization;
+using Xunit;
+
+[Collection("in-process game")]
+public class StartupRulesTests
+{
+    [Fact]
+    public void UrlQueryChoosesTheEnvironmentAndEveryAddressIsTheSetting()
+    {
+        string server = Utils.ReadINI("globalConfig")["server"];
+        var cfg = GlobalConfig.ParseUrlQuery("local&1.0.0&tok");
+        Assert.Equal("tok", cfg.userToken);
+        Assert.True(GlobalConfig.isMock);
+        Assert.Equal(server + "/game/sss/fc/tok", GlobalConfig.gamesApiUrl);
+
+        GlobalConfig.ParseUrlQuery("prod&1.0.0&tok");
+        Assert.True(GlobalConfig.isProd);
+        Assert.False(GlobalConfig.isMock);
+        Assert.Equal(server, GlobalConfig.baseUrl);
+
+        Assert.Null(GlobalConfig.ParseUrlQuery("dev&tok").userToken);
+        Assert.True(GlobalConfig.isProd);
+    }
+
+    [Fact]
+    public void DeviceLanguageGivesTheLocaleAndAnyOtherFallsBackToEnglish()
+    {
+        State.ClearUser();
+        CultureInfo.CurrentUICulture = new CultureInfo("es-MX");
+        State.SetLocale(null);
+        Assert.Equal("es-ES", UserModel.i.gameState.locale);
+        Assert.Equal("Images/FlagES-ES", StateCtxHolder.Ctx.LocaleFlag);
+
+        State.ClearUser();
+        CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
+        State.SetLocale(null);
+        Assert.Equal("en-US", UserModel.i.gameState.locale);
+    }
+}
