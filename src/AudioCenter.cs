@@ -30,11 +30,11 @@ public class AudioCenter : MonoBehaviour
     {
         isMutedSound = false;
 
-        // soundVolume is only the level the fades return to; the sources themselves are zeroed in
+        // The volumes are only the levels the fades return to; the sources themselves are zeroed in
         // Awake.
         if (GlobalConfig.sound)
         {
-            soundVolume = 1.0f;
+            soundVolume = musicVolume = 1.0f;
         }
         else
         {
@@ -174,12 +174,12 @@ public class AudioCenter : MonoBehaviour
     public static void PlayBgSound(AudioClip clip)
     {
         // Fades out over 0.4 s, switches or resumes the clip, then fades in over 0.4 s. Fades use
-        // soundVolume, not musicVolume.
+        // musicVolume.
         LeanTween.value(i.gameObject, (float vol) =>
         {
             i.bgAudioSource.volume = vol;
         },
-          i.soundVolume, 0.0f, 0.4f).setOnComplete(() =>
+          i.musicVolume, 0.0f, 0.4f).setOnComplete(() =>
           {
               // A clip with the same name resumes from its paused position instead of restarting.
               if (i.bgAudioSource.clip == null || clip.name != i.bgAudioSource.clip.name)
@@ -196,7 +196,7 @@ public class AudioCenter : MonoBehaviour
           {
               i.bgAudioSource.volume = vol;
           },
-                 0.0f, i.soundVolume, 0.4f);
+                 0.0f, i.musicVolume, 0.4f);
           });
     }
 
@@ -206,7 +206,7 @@ public class AudioCenter : MonoBehaviour
         {
             i.bgAudioSource.volume = vol;
         },
-           i.soundVolume, 0.0f, 0.4f).setOnComplete(() =>
+           i.musicVolume, 0.0f, 0.4f).setOnComplete(() =>
            {
                i.bgAudioSource.Pause();
            });

@@ -118,6 +118,10 @@ public class DragAndShoot : MonoBehaviour
         if (rb.IsSleeping())
         {
             ControlGlow();
+            if (hasTutorial)
+            {
+                RunTutorial();
+            }
         }
     }
 

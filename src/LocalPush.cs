@@ -88,7 +88,8 @@ public class LocalPush
 				ReportClicked( notification.userData["notificationType"], notification.text );
 
 				if ( notification.userData["notificationType"] == "trainingComplete" ) {
-					MapController.onReady += () => {
+					if ( MapController.isReady ) Nav.ShowPopup( Popups.TEAM );
+					else MapController.onReady += () => {
 						Nav.ShowPopup( Popups.TEAM );
 					};
 				}

@@ -35,6 +35,7 @@ public class LoginController : MonoBehaviour {
 			UserConnect.ResetLogin();
 			UserConnect.LoginFb (() => {
 				TransitionController.Hide();
+				fb.interactable = true;
 			}).Done((UserModel user) => {
 				if(user.isSignup){
 					Coola.TrackEvent (new SignupEvent (new LoginModel().SetPlatform("fb")));

@@ -156,7 +156,7 @@ public static class Program
     static GameObject Find(string name)
     {
         GameObject found = Engine.Objects.LastOrDefault(go => go.activeInHierarchy
-            && (go.name == name || PathOf(go.transform).EndsWith("/" + name, StringComparison.Ordinal)));
+            && (go.name == name || ("/" + PathOf(go.transform)).EndsWith("/" + name, StringComparison.Ordinal)));
         if (found == null)
         {
             Say("no active object named '" + name + "'");

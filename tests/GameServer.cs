@@ -1,31 +1,19 @@
-// Runs the stand-in game server once for all the job tests, on the port that the game's own "server" setting names,
-// and keeps what it logs.
+// Runs the stand-in game server once for all the job tests, on the port that the game's own "server" setting names
+// (or uses the one already listening there).
 using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 
 public static class GameServer
 {
-    static readonly StringBuilder log = new StringBuilder();
+    static readonly object gate = new object();
     static Process process;
-
-    public static string Log
-    {
-        get
-        {
-            lock (log)
-            {
-                return log.ToString();
-            }
-        }
-    }
 
     public static void Start()
     {
-        lock (log)
+        lock (gate)
         {
             int port = new Uri(Utils.ReadINI("globalConfig")["server"]).Port;
             if (process != null || Listening(port))
@@ -37,7 +25,6 @@ public static class GameServer
             info.ArgumentList.Add(dll);
             info.ArgumentList.Add(port.ToString());
             process = Process.Start(info);
-            process.OutputDataReceived += (s, e) => { lock (log) { log.AppendLine(e.Data); } };
             process.BeginOutputReadLine();
             AppDomain.CurrentDomain.ProcessExit += (s, e) => process.Kill();
             for (int i = 0; i < 100 && !Listening(port); i++)

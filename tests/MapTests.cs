@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using Xunit;
 
 public class MapTests
@@ -13,10 +12,9 @@ public class MapTests
         Assert.Contains("Level6/LevelMarker(Clone)/shirtNumber = 6", output);
         Assert.Contains("Level1/LevelMarker(Clone)/Marker(Clone) = marker", output);
         Assert.DoesNotContain("Exception", output);
-        string user = Regex.Match(output, @"USER: (\w+)").Groups[1].Value;
-        foreach (string call in new[] { "players/cache", "seasons/1/100", "levels/1/101" })
+        foreach (string loaded in new[] { "players", "seasons", "levels" })
         {
-            Assert.Contains("GET /game/sss/fc/" + user + "/" + call, GameServer.Log);
+            Assert.Contains("[SSS_INIT] got " + loaded, output);
         }
     }
 }

@@ -36,4 +36,18 @@ public class StartupRulesTests
         State.SetLocale(null);
         Assert.Equal("en-US", UserModel.i.gameState.locale);
     }
+
+    [Fact]
+    public void LevelsAreAskedFromOneWhenTheWindowStartsBelowIt()
+    {
+        string api = GlobalConfig.gamesApiUrl;
+        using (var server = new Loopback(path => "{\"levels\":[]}"))
+        {
+            GlobalConfig.gamesApiUrl = server.Url + "u1";
+            GameConnect.GetLevels(-95, 105);
+            InProcess.Until(() => server.Count == 1);
+            Assert.Equal("/u1/levels/1/105", server.Asked[0]);
+        }
+        GlobalConfig.gamesApiUrl = api;
+    }
 }

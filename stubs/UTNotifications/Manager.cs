@@ -1,17 +1,19 @@
 // Stand-in for UTNotifications' Manager (UTNotifications plugin, not available here): keeps the
 // scheduled notifications in Scheduled (with their times in ScheduledAt) and the cancelled ids in
 // Cancelled, prints one line per call; Click(id) delivers a click on a scheduled notification as
-// the device would.
+// the device would. Like the plugin's, it is a script on an object kept across scenes
+// ("UTNotificationsManager"), so the host's `send UTNotificationsManager Click ID` taps a notification.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace UTNotifications
 {
     public delegate void OnNotificationClickHandler(ReceivedNotification notification);
 
-    public class Manager
+    public class Manager : MonoBehaviour
     {
-        private static readonly Manager instance = new Manager();
+        private static Manager instance;
 
         public static readonly Dictionary<int, ReceivedNotification> Scheduled = new Dictionary<int, ReceivedNotification>();
         public static readonly Dictionary<int, DateTime> ScheduledAt = new Dictionary<int, DateTime>();
@@ -21,7 +23,16 @@ namespace UTNotifications
 
         public static Manager Instance
         {
-            get { return instance; }
+            get
+            {
+                if (instance == null)
+                {
+                    GameObject go = new GameObject("UTNotificationsManager");
+                    DontDestroyOnLoad(go);
+                    instance = go.AddComponent<Manager>();
+                }
+                return instance;
+            }
         }
 
         public bool Initialize(bool willHandleReceivedNotifications, int startId = 0, bool incrementalId = false)

@@ -124,7 +124,7 @@ public static class Store
                 tutorialType = "default",
                 retentionPushType = "default",
                 retentionPushIntervals = new[] { 1440 },
-                monetization = new { ext1Incent = false, ext2Incent = false, livesIncent = true, breakingEntryFreq = 0, breakingExitFreq = 0, type = "default" }
+                monetization = new { ext1Incent = true, ext2Incent = false, livesIncent = true, breakingEntryFreq = 2, breakingExitFreq = 2, type = "default" }
             }
         };
     }

@@ -372,7 +372,8 @@ namespace UnityEngine
             }
         }
 
-        // Application.Quit: OnApplicationQuit on every live script, then the host ends.
+        // Application.Quit: OnApplicationQuit on every live script, then every object is destroyed (OnDisable,
+        // OnDestroy) and the host ends.
         internal static void Quit()
         {
             if (QuitRequested)
@@ -386,6 +387,10 @@ namespace UnityEngine
                 {
                     Messages.Send(mb, "OnApplicationQuit");
                 }
+            }
+            foreach (GameObject go in SceneObjects().Where(g => g.transform.parent == null).ToArray())
+            {
+                DestroyNow(go);
             }
         }
     }
