@@ -180,7 +180,9 @@ public class State : MonoBehaviour
     if (!gameInited) {
       Debug.Log ("[SSS_INIT] initing") ;
       Debug.Log ("USER: " + (user != null ? user.id : null)) ;
-      isReadyPromise = new Promise<string>() ;
+      if (isReadyPromise.CurState != PromiseState.Pending) {
+        isReadyPromise = new Promise<string>() ;
+      }
       gameInited = true ;
       try {
         MapLevelController.currentLevel = user.CurrentLevelNumber() ;

@@ -26,7 +26,7 @@ public class TestController : MonoBehaviour
         // Once state is ready, binds a blank level with two of the three stars lit, so the win
         // popup has data to show.
         State.isReadyPromise.Done(res => {
-            CurrentLevelCtxHolder.Ctx.Bind(new CurrentLevelModel(new LevelModel()));
+            CurrentLevelCtxHolder.Ctx.Bind(new CurrentLevelModel(new LevelModel { loseCond = new LoseCondModel() }));
             CurrentLevelModel.i.level.levelOutcome = new LevelOutcomeModel();
             CurrentLevelModel.i.level.levelOutcome.star1Lit = true;
             CurrentLevelModel.i.level.levelOutcome.star2Lit = true;

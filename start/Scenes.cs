@@ -19,6 +19,13 @@ public static class Scenes
         {
             Create(typeof(DevStartController));
         },
+        ["Test"] = () =>
+        {
+            // As played from the editor: the game state comes from a guest login made on the first frame.
+            Create(typeof(TestController));
+            Create(typeof(PopupsHost));
+            LeanTween.delayedCall(0f, () => UserConnect.LoginGuest().Done(user => State.i.InitGame(user)));
+        },
         ["Login"] = () =>
         {
             Create(typeof(LoginController));
@@ -81,6 +88,16 @@ public static class Scenes
             Bound(settings.GetComponent<SettingsMenuController>().mute, "on", "SfxOn");
             GameObject roster = Create(typeof(RosterController));
             roster.GetComponent<RosterController>().content = Child(roster, "content", typeof(VerticalLayoutGroup));
+        },
+        ["DevLevel"] = () =>
+        {
+            // The "Level" scene as the level editor plays it: level 1 from Levels/dev/level1.json, else Levels/A/level1.json.
+            Table["Level"]();
+            LevelController level = UnityEngine.Object.FindObjectOfType<LevelController>();
+            level.isDevLevel = true;
+            level.loadFromFolder = "dev";
+            level.levelDefinition = new LevelModel { number = 1 };
+            LeanTween.delayedCall(0f, level.LoadLevelFromFile);
         },
     };
 

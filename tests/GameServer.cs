@@ -3,8 +3,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 
 public static class GameServer
 {
@@ -31,6 +33,17 @@ public static class GameServer
             {
                 Thread.Sleep(100);
             }
+        }
+    }
+
+    // A call on a player's path of the server's API, as the game makes it (GET, or POST with a body): what it answers.
+    public static JToken Api(string user, string path, string postBody = null)
+    {
+        using (var http = new HttpClient())
+        {
+            string url = Utils.ReadINI("globalConfig")["server"] + "/game/sss/fc/" + user + path;
+            var res = postBody == null ? http.GetAsync(url).Result : http.PostAsync(url, new StringContent(postBody)).Result;
+            return JToken.Parse(res.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result);
         }
     }
 

@@ -4,6 +4,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 public static class HostRun
@@ -57,6 +58,12 @@ public static class HostRun
             Directory.Delete(tempDir, true);
         }
         return output.ToString();
+    }
+
+    // The id of the player a run logged in.
+    public static string User(string output)
+    {
+        return Regex.Match(output, @"USER: (\w+)").Groups[1].Value;
     }
 
     static void Append(StringBuilder output, string line)

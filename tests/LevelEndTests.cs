@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -12,8 +11,7 @@ public class LevelEndTests
     static readonly string[] Level1 = { "click Level1", "wait 3", "click ok", "wait 4" };
     static readonly string[] OutOfMoves = Enumerable.Repeat(new[] { "drag 0 -2 0 -2.8", "wait 5" }, 3).SelectMany(s => s).ToArray();
 
-    static string User(string output) => Regex.Match(output, @"USER: (\w+)").Groups[1].Value;
-    static int State(string user, string key) => (int)LevelPlayer.Api(user, "")["gameState"][key];
+    static int State(string user, string key) => (int)GameServer.Api(user, "")["gameState"][key];
 
     // Runs the host on the lines in the folder (from the map), or in a new one from the guest login.
     static string Play(string dir, params string[] lines)
@@ -27,10 +25,10 @@ public class LevelEndTests
     {
         GameServer.Start();
         string dir = Directory.CreateTempSubdirectory("end-").FullName;
-        string user = User(HostRun.Run(Login.Append("quit").ToArray(), workDir: dir));
+        string user = HostRun.User(HostRun.Run(Login.Append("quit").ToArray(), workDir: dir));
         foreach (string path in posts)
         {
-            LevelPlayer.Api(user, path, path.EndsWith("end") ? "{\"result\":\"success\",\"moves\":1}" : "");
+            GameServer.Api(user, path, path.EndsWith("end") ? "{\"result\":\"success\",\"moves\":1}" : "");
         }
         return (dir, user);
     }
@@ -43,7 +41,7 @@ public class LevelEndTests
         Assert.Contains("WinPopup(Clone)/stars = 3", output);
         string map = output.Substring(output.IndexOf("scene: Map"));
         Assert.Contains("MissionPopup(Clone)/mission = Score 1 goal in 4 moves", map);
-        Assert.Equal(1, State(User(output), "levelCompleted"));
+        Assert.Equal(1, State(HostRun.User(output), "levelCompleted"));
     }
 
     [Fact]
@@ -63,7 +61,7 @@ public class LevelEndTests
         string output = Play(null, Level1.Concat(OutOfMoves).Concat(new[] { "show", "click buyMoves", "wait 3", "show" }).ToArray());
         Assert.Contains("popup: MoreMovesPopup(Clone)", output);
         Assert.Contains("movesLeft = 3", output.Substring(output.IndexOf("movesLeft = 0")));
-        Assert.Equal(90, State(User(output), "chips"));
+        Assert.Equal(90, State(HostRun.User(output), "chips"));
     }
 
     [Fact]
@@ -84,7 +82,7 @@ public class LevelEndTests
         string retried = output.Substring(output.LastIndexOf("scene: "));
         Assert.DoesNotContain("FailPopup", retried);
         Assert.Contains("movesLeft = 3", retried);
-        Assert.Equal(5, State(User(output), "currentLives"));
+        Assert.Equal(5, State(HostRun.User(output), "currentLives"));
     }
 }
 

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
-using System.Text.RegularExpressions;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -17,10 +14,10 @@ public class LevelPlayTests
         GameServer.Start();
         string output = HostRun.Run(new[] { "wait 2", "click guest", "wait 5", "click Level1", "wait 3", "click ok", "wait 4",
             "show", "drag 0 -2 0 -3.5", "wait 4", "show", "trigger OpponentGoal Ball(Clone)", "wait 2", "show", "quit" });
-        string user = Regex.Match(output, @"USER: (\w+)").Groups[1].Value;
+        string user = HostRun.User(output);
         Assert.Matches(@"movesLeft = 3\n(.*\n)*.*movesLeft = 2\n(.*\n)*.*goalText = Goal!", output.Replace("\r", ""));
-        Assert.Equal(1, (int)LevelPlayer.Api(user, "")["gameState"]["levelCompleted"]);
-        Assert.True((bool)LevelPlayer.Api(user, "/tutorial/pull1finger")["seen"]);
+        Assert.Equal(1, (int)GameServer.Api(user, "")["gameState"]["levelCompleted"]);
+        Assert.True((bool)GameServer.Api(user, "/tutorial/pull1finger")["seen"]);
     }
 }
 
@@ -33,22 +30,14 @@ public class LevelPlayer : IDisposable
     public LevelPlayer()
     {
         GameServer.Start();
-        user = Regex.Match(HostRun.Run(new[] { "wait 2", "click guest", "wait 5", "quit" }, workDir: dir), @"USER: (\w+)").Groups[1].Value;
+        user = HostRun.User(HostRun.Run(new[] { "wait 2", "click guest", "wait 5", "quit" }, workDir: dir));
         for (int n = 1; n <= 5; n++)
         {
-            Api(user, "/level/" + n + "/end", "{\"result\":\"success\",\"moves\":1}");
+            GameServer.Api(user, "/level/" + n + "/end", "{\"result\":\"success\",\"moves\":1}");
         }
     }
 
-    public static JObject Api(string user, string path, string postBody = null)
-    {
-        using var http = new HttpClient();
-        string url = Utils.ReadINI("globalConfig")["server"] + "/game/sss/fc/" + user + path;
-        var res = postBody == null ? http.GetAsync(url).Result : http.PostAsync(url, new StringContent(postBody)).Result;
-        return JObject.Parse(res.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result);
-    }
-
-    public int State(string key) => (int)Api(user, "")["gameState"][key];
+    public int State(string key) => (int)GameServer.Api(user, "")["gameState"][key];
 
     public string Play(int level, params string[] lines)
     {

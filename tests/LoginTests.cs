@@ -43,7 +43,7 @@ public class LoginTests
         {
             string first = HostRun.Run(new[] { "wait 2", "click guest", "wait 5", "quit" }, workDir: dir);
             string second = HostRun.Run(new[] { "wait 5", "show", "quit" }, workDir: dir);
-            Assert.Equal(Regex.Match(first, @"USER: \w+").Value, Regex.Match(second, @"USER: \w+").Value);
+            Assert.Equal(HostRun.User(first), HostRun.User(second));
             Assert.Contains("[ANSWERS] login fabula", second);
             Assert.Contains("scene: Map", second);
             Assert.DoesNotContain("sss_visit_login", second);
@@ -117,11 +117,7 @@ public class WebLoginRulesTests
         Promise<UserModel> login = UserConnect.LoginJs();
         Assert.Contains(Application.ExternalCalls, c => c.Key == "SlideSoccerSagaLogin");
         UserConnect.LoginMock();
-        for (int n = 0; n < 500 && login.CurState == PromiseState.Pending; n++)
-        {
-            Engine.Frame(0.02f);
-            System.Threading.Thread.Sleep(10);
-        }
+        InProcess.Until(() => login.CurState != PromiseState.Pending);
         Assert.Equal(PromiseState.Resolved, login.CurState);
         Assert.True(GlobalConfig.isMock);
         Assert.Equal("1234", UserModel.i.dramenoAccessToken);

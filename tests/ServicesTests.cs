@@ -3,14 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Http;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Text;
-using System.Text.RegularExpressions;
-using System.Threading;
-using System.Threading.Tasks;
 using com.cooladata.tracking.sdk.unity;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -30,13 +23,9 @@ public class ServicesHostTests
         Assert.Matches("\"game_name\":\"Football Slide\".*\"user_id\":\"u\\d+\",\"app_level\":\"0\",\"chips\":\"100\",\"lives\":\"6\".*\"event_name\":\"quit\"", first);
         // Six levels lost leave no lives: the next start opens the no-lives popup, which schedules the full-life push;
         // a refill cancels it.
-        string end = Utils.ReadINI("globalConfig")["server"] + "/game/sss/fc/" + Regex.Match(first, @"USER: (\w+)").Groups[1].Value + "/level/1/end";
-        using (var http = new HttpClient())
+        for (int i = 0; i < 6; i++)
         {
-            for (int i = 0; i < 6; i++)
-            {
-                http.PostAsync(end, new StringContent("{\"result\":\"fail\"}")).Result.EnsureSuccessStatusCode();
-            }
+            GameServer.Api(HostRun.User(first), "/level/1/end", "{\"result\":\"fail\"}");
         }
         string second = HostRun.Run(new[] { "wait 6", "click refill", "wait 2", "quit" }, null, dir);
         Directory.Delete(dir, true);

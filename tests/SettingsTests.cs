@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.IO;
-using System.Text.RegularExpressions;
 using Mgl;
 using UnityEngine;
 using Xunit;
@@ -50,7 +49,7 @@ public class LevelMenuTests
         GameServer.Start();
         string output = HostRun.Run(new[] { "wait 2", "click guest", "wait 5", "click Level1", "wait 3", "click ok", "wait 4",
             "click gear", "wait 1", "click " + item, "wait 2", "show", "click confirm", "wait 5", "show", "quit" });
-        return (output, Regex.Match(output, @"USER: (\w+)").Groups[1].Value);
+        return (output, HostRun.User(output));
     }
 
     [Fact]
@@ -60,7 +59,7 @@ public class LevelMenuTests
         Assert.Contains("ConfirmationPopup(Clone)/titleTxt = Quit the level?", output);
         Assert.Contains("\"event_name\":\"sss_abort_level\"", output);
         Assert.StartsWith("scene: Map", output.Substring(output.LastIndexOf("scene:")));
-        Assert.Equal(5, (int)LevelPlayer.Api(user, "")["gameState"]["currentLives"]);
+        Assert.Equal(5, (int)GameServer.Api(user, "")["gameState"]["currentLives"]);
     }
 
     [Fact]
@@ -72,7 +71,7 @@ public class LevelMenuTests
         string last = output.Substring(output.LastIndexOf("scene:"));
         Assert.StartsWith("scene: Level", last);
         Assert.Contains("popup: MissionPopup(Clone)", last);
-        Assert.Equal(5, (int)LevelPlayer.Api(user, "")["gameState"]["currentLives"]);
+        Assert.Equal(5, (int)GameServer.Api(user, "")["gameState"]["currentLives"]);
     }
 }
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
@@ -12,20 +11,15 @@ using Xunit;
 
 public class ShopHostTests
 {
-    static readonly string Api = Utils.ReadINI("globalConfig")["server"] + "/game/sss/fc/";
-
     // The player's lives and chips on the server; first loses the given number of levels.
     static (int lives, int chips) Server(string user, int lose = 0)
     {
-        using (var http = new HttpClient())
+        for (int i = 0; i < lose; i++)
         {
-            for (int i = 0; i < lose; i++)
-            {
-                http.PostAsync(Api + user + "/level/1/end", new StringContent("{\"result\":\"fail\"}")).Result.EnsureSuccessStatusCode();
-            }
-            JToken gs = JObject.Parse(http.GetStringAsync(Api + user).Result)["gameState"];
-            return ((int)gs["currentLives"], (int)gs["chips"]);
+            GameServer.Api(user, "/level/1/end", "{\"result\":\"fail\"}");
         }
+        JToken gs = GameServer.Api(user, "")["gameState"];
+        return ((int)gs["currentLives"], (int)gs["chips"]);
     }
 
     [Fact]
@@ -34,7 +28,7 @@ public class ShopHostTests
         GameServer.Start();
         string dir = Directory.CreateTempSubdirectory("shop-").FullName;
         string login = HostRun.Run(new[] { "wait 2", "click guest", "wait 5", "quit" }, null, dir);
-        string user = Regex.Match(login, @"USER: (\w+)").Groups[1].Value;
+        string user = HostRun.User(login);
         Assert.Equal((0, 100), Server(user, 6));
         string refill = HostRun.Run(new[] { "wait 6", "show", "click refill", "wait 2", "show", "quit" }, null, dir);
         Assert.Matches(@"NoMoreLivesPopup\(Clone\)/timeToNextLife = 19:\d\d", refill);

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -18,11 +16,7 @@ public class TeamTests
     // What the server now holds for the run's user.
     static JToken Server(string output, string path)
     {
-        string user = Regex.Match(output, @"USER: (\w+)").Groups[1].Value;
-        using (var http = new HttpClient())
-        {
-            return JToken.Parse(http.GetStringAsync(Utils.ReadINI("globalConfig")["server"] + "/game/sss/fc/" + user + path).Result);
-        }
+        return GameServer.Api(HostRun.User(output), path);
     }
 
     [Fact]
