@@ -45,6 +45,13 @@ public sealed class Loopback : IDisposable
         });
     }
 
+    // A server that refuses every purchase for chips and offers a shop of one pack.
+    public static Loopback OutOfChips()
+    {
+        return new Loopback(path => path.EndsWith("/shop/items") ? "[{\"productId\":\"p\",\"quantity\":1,\"priceUsd\":1}]"
+            : "{\"purchaseResult\":\"OUT_OF_CHIPS\",\"user\":{\"gameState\":{\"chips\":0}}}");
+    }
+
     public int Count
     {
         get

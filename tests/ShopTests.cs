@@ -89,8 +89,7 @@ public class ShopRulesTests
     {
         var host = new GameObject("host", typeof(PopupsHost));
         (UserModel before, string api) = (UserModel.i, GlobalConfig.gamesApiUrl);
-        using (var server = new Loopback(path => path.EndsWith("/shop/items") ? "[{\"productId\":\"p\",\"quantity\":1,\"priceUsd\":1}]"
-            : "{\"purchaseResult\":\"OUT_OF_CHIPS\",\"user\":{\"gameState\":{\"chips\":0}}}"))
+        using (var server = Loopback.OutOfChips())
         {
             GlobalConfig.gamesApiUrl = server.Url + "u1";
             UserModel.i.gameState.chips = UserModel.i.gameState.refillLivesCost = 60;
