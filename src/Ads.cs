@@ -6,8 +6,8 @@ using UnityEngine.Events;
 
 public class Ads {
     /// <summary>
-    /// Filled by Init, which must run once before IsReady, Offer or Show; a missing key throws, and
-    /// a second Init throws on duplicate keys.
+    /// Filled by Init, which must run before IsReady, Offer or Show; a missing key throws, and a
+    /// second Init sets them up again.
     /// </summary>
     private static Dictionary<string, Placement> placements = new Dictionary<string, Placement>();
     private static System.Action onAdCompleted;
@@ -29,6 +29,7 @@ public class Ads {
 
     public static void Init() {
         Debug.Log("[ADS] ads initing");
+        placements.Clear();
         var p1 = new BackToMapVideo();
         placements.Add(p1.name, new Placement(p1));
 

@@ -148,9 +148,10 @@ public class MapController : MonoBehaviour
 
   void NextLvl() {
     currentLvl++;
-    // Relies on map objects named "Level" plus a number; Find returns null when no such object
-    // exists.
+    // Relies on map objects named "Level" plus a number; past the last one there is none and
+    // nothing happens.
     GameObject go = GameObject.Find("Level" + currentLvl);
+    if (go == null) return;
     go.GetComponentInChildren<MapLevelController>().ScrollToMiddle();
   }
 

@@ -107,7 +107,12 @@ public class TeamPopupController : Popup {
     }
 
     private void FinishNow() {
-        playerControllers[currentPlayer.playerId].FinishNow();
+        foreach (var player in playerControllers.Values) {
+            if (player.player.trainingActive) {
+                player.FinishNow();
+                break;
+            }
+        }
         HideInProgress();
     }
 

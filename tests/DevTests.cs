@@ -8,19 +8,17 @@ using Xunit;
 
 public class DevTests
 {
-    const string Level1 = "level 1, by hand\n{\"number\":1,\"mapType\":\"A\",\"winReq\":{\"goals\":1},\"loseCond\":{\"moves\":3},\"structure\":{\"objects\":["
-        + "{\"objectType\":\"Player\",\"position\":{\"x\":1.5,\"y\":-2},\"properties\":{\"playerId\":1}},{\"objectType\":\"Ball\",\"position\":{\"x\":-1,\"y\":0.5}}]}}";
-
-    // The "DevLevel" scene in a folder holding Levels/A/level1.json and level2.json (no Levels/dev, so it falls back to A):
-    // the host's output and the objects of level1.json afterwards.
+    // The "DevLevel" scene in a folder holding the project's Levels/A/level1.json and a level2.json made from it (no
+    // Levels/dev, so it falls back to A): the host's output and the objects of level1.json afterwards.
     static (string output, string[] saved) DevLevel(params string[] lines)
     {
         GameServer.Start();
         string dir = Directory.CreateTempSubdirectory("dev-").FullName;
         string file = Path.Combine(dir, "Levels", "A", "level1.json");
         Directory.CreateDirectory(Path.GetDirectoryName(file));
-        File.WriteAllText(file, Level1);
-        File.WriteAllText(file.Replace("level1", "level2"), Level1.Replace("\"number\":1", "\"number\":2").Replace("\"moves\":3", "\"moves\":7"));
+        File.Copy(Path.Combine(System.AppContext.BaseDirectory, "Levels", "A", "level1.json"), file);
+        File.WriteAllText(file.Replace("level1", "level2"),
+            File.ReadAllText(file).Replace("\"number\":1", "\"number\":2").Replace("\"loseCond\":{\"moves\":3", "\"loseCond\":{\"moves\":7"));
         string output = HostRun.Run(new[] { "wait 6" }.Concat(lines).Append("quit").ToArray(), "DevLevel", dir);
         JToken level = JObject.Parse(File.ReadAllText(file))["structure"]["objects"];
         Directory.Delete(dir, true);
@@ -50,10 +48,11 @@ public class DevTests
     public void ALevelFileLoadedSavedAndLoadedAgainKeepsItsObjectsAndNextLoadsTheNextFile()
     {
         (string output, string[] saved) = DevLevel("send LevelController SaveLevelToFile", "send LevelController LoadLevelFromFile",
-            "send LevelController SaveLevelToFile", "drag 1.5 -2 1.5 -2.8", "wait 1", "trigger OpponentGoal Ball(Clone)", "wait 6",
+            "send LevelController SaveLevelToFile", "drag 0 -2 0 -2.8", "wait 1", "trigger OpponentGoal Ball(Clone)", "wait 6",
             "click next", "wait 6", "show");
-        Assert.Equal(new[] { "Player 1.5 -2", "Ball -1 0.5" }, saved);
+        Assert.Equal(new[] { "Player 0 -2", "Ball 0 0.5", "Pull1FingerTutorial 0 -3" }, saved);
         Assert.Contains("movesLeft = 7", output);
+        Assert.DoesNotContain("Exception", output);
     }
 
     [Fact]
@@ -63,6 +62,7 @@ public class DevTests
             "click testButton", "wait 1", "show");
         Assert.Equal(new[] { "Player 0 -2", "Ball 0 0.5", "Pull1FingerTutorial 0 -3" }, saved);
         Assert.Contains("TimeBannerPopupController/text = 60 seconds to score", output);
+        Assert.DoesNotContain("Exception", output);
     }
 }
 

@@ -22,18 +22,27 @@ public static class GameServer
             {
                 return;
             }
-            string dll = Path.Combine(AppContext.BaseDirectory, "Server.dll");
-            var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-            info.ArgumentList.Add(dll);
-            info.ArgumentList.Add(port.ToString());
-            process = Process.Start(info);
-            process.BeginOutputReadLine();
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => process.Kill();
-            for (int i = 0; i < 100 && !Listening(port); i++)
-            {
-                Thread.Sleep(100);
-            }
+            process = Launch(port, "");
         }
+    }
+
+    // Starts a stand-in server of its own on the port, the players listed (comma-separated ids) being testers; it is
+    // stopped at the latest when the tests end.
+    public static Process Launch(int port, string testers)
+    {
+        string dll = Path.Combine(AppContext.BaseDirectory, "Server.dll");
+        var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+        info.ArgumentList.Add(dll);
+        info.ArgumentList.Add(port.ToString());
+        info.Environment["SERVER_STANDIN_TESTERS"] = testers;
+        Process server = Process.Start(info);
+        server.BeginOutputReadLine();
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => server.Kill();
+        for (int i = 0; i < 100 && !Listening(port); i++)
+        {
+            Thread.Sleep(100);
+        }
+        return server;
     }
 
     // A call on a player's path of the server's API, as the game makes it (GET, or POST with a body): what it answers.

@@ -31,7 +31,7 @@ public class LoginTests
         Assert.Equal(users[0].Groups[1].Value, users[1].Groups[1].Value);
         Assert.Contains("\"view\":\"map\"", output);
         Assert.DoesNotContain("button: fbImage", output.Substring(output.IndexOf("[FB] login user")));
-        Assert.DoesNotContain("[EXCEPTION]", output);
+        Assert.DoesNotContain("Exception", output);
     }
 
     [Fact]

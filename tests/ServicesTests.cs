@@ -1,10 +1,14 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using com.cooladata.tracking.sdk.unity;
+using RSG;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
@@ -40,7 +44,7 @@ public class ServicesHostTests
 public class ServicesRulesTests
 {
     [Fact]
-    public void AnEventIsMergedOnceAndATesterSendsNothing()
+    public void AnEventIsMergedOnceAndAPlayerTheServerNamesATesterSendsNothingAfterItsLogin()
     {
         int n = CoolaDataTracker.Tracked.Count;
         var ev = new QuitEvent();
@@ -48,9 +52,28 @@ public class ServicesRulesTests
         Coola.TrackEvent(ev);
         Assert.Equal(n + 2, CoolaDataTracker.Tracked.Count);
         Assert.Equal(CoolaDataTracker.Tracked[n], CoolaDataTracker.Tracked[n + 1]);
-        UserModel.i.isTester = true;
+        // A guest's login on a server of its own that names its first player a tester.
+        UserModel user = UserModel.i;
+        string api = GlobalConfig.gamesApiUrl;
+        FieldInfo prod = typeof(GlobalConfig).GetField("prodUrl", BindingFlags.NonPublic | BindingFlags.Static);
+        string url = (string)prod.GetValue(null);
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        using (Process server = GameServer.Launch(port, "u1"))
+        {
+            prod.SetValue(null, "http://127.0.0.1:" + port);
+            Promise<UserModel> login = UserConnect.LoginApi(new LoginModel().SetPlatform("guest"));
+            InProcess.Until(() => login.CurState != PromiseState.Pending);
+            server.Kill();
+        }
+        prod.SetValue(null, url);
+        GlobalConfig.Config();
         Coola.TrackEvent(new QuitEvent());
-        UserModel.i.isTester = false;
+        Assert.Equal("u1", UserModel.i.id);
+        UserModel.i = user;
+        GlobalConfig.gamesApiUrl = api;
         Assert.Equal(n + 2, CoolaDataTracker.Tracked.Count);
     }
 
@@ -71,7 +94,7 @@ public class ServicesRulesTests
     [Fact]
     public void TheEntryBreakingAdShowsEveryFreqRoundsAndAZeroFreqNever()
     {
-        try { Ads.Init(); } catch (ArgumentException) { }
+        Ads.Init();
         UserModel.i.gameState.monetization = new MonetizationModel { breakingEntryFreq = 3, breakingExitFreq = 0 };
         UserModel.nextRoundBreakingEntry = UserModel.nextRoundBreakingExit = 0;
         int ads = Advertisement.Shown.Count;

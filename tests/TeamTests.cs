@@ -82,16 +82,24 @@ public class TeamRulesTests
     }
 
     [Fact]
-    public void ASecondTrainingWhileOneRunsShowsTheInProgressBannerInstead()
+    public void ASecondTrainingWhileOneRunsShowsTheInProgressBannerWhichFinishesTheOneTraining()
     {
-        OnTeam(1, (host, rows) =>
+        int chips = UserModel.i.gameState.chips;
+        UserModel.i.gameState.chips = 100;
+        OnTeam(2, (host, rows) =>
         {
             rows[0].startTrainingBtn.onClick.Invoke();
             rows[1].startTrainingBtn.onClick.Invoke();
             Assert.True(rows[0].player.trainingActive);
             Assert.False(rows[1].player.trainingActive);
-            Assert.True(host.transform.Find("TeamPopup(Clone)/inProgressOverlay").gameObject.activeSelf);
+            Transform overlay = host.transform.Find("TeamPopup(Clone)/inProgressOverlay");
+            Assert.True(overlay.gameObject.activeSelf);
+            overlay.Find("inProgressBanner/inProgressFinishBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(2, rows[0].player.level);
+            Assert.False(rows[0].player.trainingActive);
+            Assert.Equal(1, rows[1].player.level);
         });
+        UserModel.i.gameState.chips = chips;
     }
 
     [Fact]

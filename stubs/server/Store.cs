@@ -103,6 +103,7 @@ public static class Store
         {
             id = u.id,
             name = u.name,
+            isTester = (Environment.GetEnvironmentVariable("SERVER_STANDIN_TESTERS") ?? "").Split(',').Contains(u.id),
             dramenoAccessToken = u.token,
             platforms = u.fbToken == null ? null : new[] { new { platform = "fb", token = u.fbToken } },
             isSignup = signup,
