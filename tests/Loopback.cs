@@ -15,10 +15,7 @@ public sealed class Loopback : IDisposable
 
     public Loopback(Func<string, string> answer)
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-        probe.Stop();
+        Url = "http://127.0.0.1:" + FreePort() + "/";
         listener.Prefixes.Add(Url);
         listener.Start();
         Task.Run(() =>
@@ -43,6 +40,16 @@ public sealed class Loopback : IDisposable
                 context.Response.Close();
             }
         });
+    }
+
+    // A loopback port that nothing listens on.
+    public static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
     }
 
     // A server that refuses every purchase for chips and offers a shop of one pack.

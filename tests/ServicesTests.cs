@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using com.cooladata.tracking.sdk.unity;
 using RSG;
@@ -57,17 +55,12 @@ public class ServicesRulesTests
         string api = GlobalConfig.gamesApiUrl;
         FieldInfo prod = typeof(GlobalConfig).GetField("prodUrl", BindingFlags.NonPublic | BindingFlags.Static);
         string url = (string)prod.GetValue(null);
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        using (Process server = GameServer.Launch(port, "u1"))
-        {
-            prod.SetValue(null, "http://127.0.0.1:" + port);
-            Promise<UserModel> login = UserConnect.LoginApi(new LoginModel().SetPlatform("guest"));
-            InProcess.Until(() => login.CurState != PromiseState.Pending);
-            server.Kill();
-        }
+        int port = Loopback.FreePort();
+        Process server = GameServer.Launch(port, "u1");
+        prod.SetValue(null, "http://127.0.0.1:" + port);
+        Promise<UserModel> login = UserConnect.LoginApi(new LoginModel().SetPlatform("guest"));
+        InProcess.Until(() => login.CurState != PromiseState.Pending);
+        server.Kill();
         prod.SetValue(null, url);
         GlobalConfig.Config();
         Coola.TrackEvent(new QuitEvent());
