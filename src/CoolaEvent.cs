@@ -274,8 +274,7 @@ public class GameRoundEndedEvent : CoolaEvent
 		props = new Dictionary<string, object>();
 		props.Add("level_number", current.level.number * 1f);
 
-		// points and stars are left out when there is no outcome, but onTrack still reads
-		// current.outcome.points.
+		// points and stars are left out when there is no outcome, and onTrack counts 0 points.
 		if(current.outcome != null) {
 			props.Add("points", current.outcome.points * 1f);
 			props.Add("stars", current.outcome.stars * 1f);
@@ -290,7 +289,8 @@ public class GameRoundEndedEvent : CoolaEvent
 		props.Add("extender", CurrentLevelModel.i.extendersUsed * 1f);
 
 		onTrack = (p) => {
-			Fabric.Answers.Answers.LogLevelEnd(current.level.number.ToString(), current.outcome.points, current.outcome.points > 0, Coola.AnswersDict(p));
+			int points = current.outcome != null ? current.outcome.points : 0;
+			Fabric.Answers.Answers.LogLevelEnd(current.level.number.ToString(), points, points > 0, Coola.AnswersDict(p));
 		};
 	}
 }

@@ -95,9 +95,7 @@ public class LevelModel {
 	{
 		if ( UserModel.i.gameState.levelCompleted >= number )
 			isComplete = true;
-		if ( UserModel.i.gameState.levelCompleted == number - 1 ) {
-			isCurrent = true;
-		}
+		isCurrent = UserModel.i.gameState.levelCompleted == number - 1;
 		if ( isComplete ) {
 			if ( levelOutcome == null ) {
 				levelOutcome = new LevelOutcomeModel();

@@ -51,15 +51,17 @@ public class LoginController : MonoBehaviour {
 		});
 	}
 	/// <summary>
-	/// Guest login records a signup event on every login. The transition screen is hidden only
-	/// after game state has been set up.
+	/// Guest login records a signup event only for a new player. The transition screen is hidden
+	/// only after game state has been set up.
 	/// </summary>
 	void LoginGuest(){
 		guest.interactable = false;
 		TransitionController.Show ().Done (() => {
 			UserConnect.ResetLogin();
 			UserConnect.LoginGuest ().Done((UserModel user) => {
-				Coola.TrackEvent (new SignupEvent (new LoginModel().SetPlatform("guest")));
+				if(user.isSignup){
+					Coola.TrackEvent (new SignupEvent (new LoginModel().SetPlatform("guest")));
+				}
 				Coola.TrackEvent (new LoginEvent ("guest"));
 				State.i.InitGame(user).Done((string res) => {
 					TransitionController.Hide();

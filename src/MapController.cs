@@ -97,13 +97,13 @@ public class MapController : MonoBehaviour
       Nav.currentScene = "Map";
       Coola.TrackEvent(new PageVisitEvent("map"));
       TransitionController.Hide(0);
-      // onReady fires only on the first transition to ready, since a later Init finds isReady
-      // already set.
-      if (!isReady) {
-        isReady = true;
-        if (onReady != null) {
-          onReady();
-        }
+      // onReady fires for whoever waits on it, also after the splash set isReady, and each
+      // subscriber is called once.
+      isReady = true;
+      if (onReady != null) {
+        Action ready = onReady;
+        onReady = null;
+        ready();
       }
       next.onClick.AddListener(NextLvl);
 
@@ -114,8 +114,8 @@ public class MapController : MonoBehaviour
       UserCtx.Sync(UserModel.i);
       ShowNoLives();
     }
-    catch (Exception) {
-      // Nothing
+    catch (Exception e) {
+      Debug.LogError(e);
     }
   }
 

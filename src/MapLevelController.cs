@@ -81,8 +81,8 @@ public class MapLevelController : MonoBehaviour, IPointerClickHandler
         contextHolder.Context = lctx;
       }
     }
-    catch (Exception) {
-      // Nothing
+    catch (Exception e) {
+      Debug.LogError(e);
     }
   }
 
@@ -191,8 +191,8 @@ public class MapLevelController : MonoBehaviour, IPointerClickHandler
           mdl.isCurrent = true;
           isCurrent.SetActive(true);
         }
-        catch (Exception) {
-          // Nothing
+        catch (Exception e) {
+          Debug.LogError(e);
         }
       });
     }
@@ -231,6 +231,8 @@ public class MapLevelController : MonoBehaviour, IPointerClickHandler
   }
 
   void GoLevel() {
+    // A level missing from LevelsList was left unbuilt and opens nothing.
+    if (!LevelsList.i.map.ContainsKey(levelNumber)) return;
     LevelModel mdl = LevelsList.i.map[levelNumber];
     // GlobalConfig.unlocked bypasses the lock, and a locked level only plays a lock animation.
     if (!mdl.isUnlocked && !GlobalConfig.unlocked) {

@@ -25,7 +25,7 @@ public class MapLevelPlacer : MonoBehaviour
         }
         catch (Exception e)
         {
-            
+            Debug.LogError(e);
         }
         finally
         {

@@ -172,8 +172,8 @@ public class State : MonoBehaviour
   }
 
   /// <summary>
-  /// Runs once; later calls return the same promise. Players and seasons load side by side, while
-  /// levels wait on seasons.
+  /// Runs once, or again after a failed start; later calls return the same promise. Players and
+  /// seasons load side by side, while levels wait on seasons.
   /// </summary>
   public Promise<string> InitGame (UserModel user)
   {
@@ -230,18 +230,31 @@ public class State : MonoBehaviour
                 StartCoroutine(SampleState ()) ;
                 Ads.Init () ;
               } catch (Exception e) {
-                Debug.LogError(e) ;
+                InitFailed (e) ;
               }
             }) ;
           } catch (Exception e) {
-            Debug.LogError(e) ;
+            InitFailed (e) ;
           }
         }) ;
       } catch (Exception e) {
-        Debug.LogError(e) ;
+        InitFailed (e) ;
       }
     }
     return isReadyPromise ;
+  }
+
+  /// <summary>
+  /// A start that fails before the promise settles rejects it, and the next InitGame call tries
+  /// again.
+  /// </summary>
+  void InitFailed (Exception e)
+  {
+    Debug.LogError(e) ;
+    if (isReadyPromise.CurState == PromiseState.Pending) {
+      gameInited = false ;
+      isReadyPromise.Reject (e) ;
+    }
   }
 
   /// <summary>

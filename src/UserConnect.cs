@@ -169,7 +169,7 @@ public class UserConnect : MonoBehaviour
 
 	/// <summary>
 	/// On cancel or error only afterFbFail runs and the promise stays pending. Any exception, such
-	/// as a missing access_token key, is swallowed.
+	/// as a missing access_token key, is logged and ends the same way.
 	/// </summary>
 	private void HandleFbLoginResult(IResult result)
 	{
@@ -197,8 +197,13 @@ public class UserConnect : MonoBehaviour
 				afterFb(UserModel.i.fbAccessToken);
 			}
 		}
-		catch (Exception)
+		catch (Exception e)
 		{
+			UnityEngine.Debug.LogError(e);
+			if (afterFbFail != null)
+			{
+				afterFbFail();
+			}
 		}
 	}
 
@@ -269,8 +274,7 @@ public class UserConnect : MonoBehaviour
 			UnityEngine.Debug.Log("User to prefs => " + UserModel.i.id);
 		}
 		PlayerPrefs.Save();
-		// isLoggedIn is set before the check below, so that check is never true here.
-		UserModel.i.isLoggedIn = true;
+		// isLoggedIn is set after the check below, so a player not logged in yet is identified.
 		UserModel.i.UpdatePowerCells();
 		GlobalConfig.ConfigUser(UserModel.i.id);
 		UserCtxHolder.Bind(UserModel.i);
@@ -278,6 +282,7 @@ public class UserConnect : MonoBehaviour
 		{
 			IdentifyInCoola();
 		}
+		UserModel.i.isLoggedIn = true;
 	}
 
 	private IEnumerator LoginApiReq(Promise<UserModel> promise, LoginModel login)
@@ -329,11 +334,12 @@ public class UserConnect : MonoBehaviour
 		string url = GlobalConfig.baseUrl + "/game/" + GlobalConfig.game + "/" + GlobalConfig.team + "/" + user.id;
 		WWW www = Utils.wwwPost(url, user);
 		yield return www;
-		// An empty response is only tracked; UpdateUserProc still parses it and the promise still
-		// resolves.
+		// An empty response is tracked and ends the update without parsing it or resolving the
+		// promise.
 		if (www.text == string.Empty)
 		{
 			Coola.TrackEvent(new ErrorEvent(ErrorType.bad_server_response, url, www.error, user));
+			yield break;
 		}
 		UpdateUserProc(www.text);
 		promise.Resolve(UserModel.i);

@@ -143,7 +143,7 @@ public static class Utils
     var fileTxt = (Resources.Load(file) as TextAsset) ;
     string[] paramArray = fileTxt.text.Split('\n');
     foreach (string param in paramArray) {
-      ret.Add(param.Split(':')[0], String.Join(":", param.Split(':').Skip(1).ToArray())) ;
+      ret[param.Split(':')[0]] = String.Join(":", param.Split(':').Skip(1).ToArray()) ;
     }
     return ret;
   }

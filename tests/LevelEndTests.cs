@@ -145,4 +145,12 @@ public class LevelEndRulesTests
         UserModel.i = before;
         UserCtxHolder.Rebind();
     }
+
+    [Fact]
+    public void ARoundThatEndsWithNoOutcomeIsLoggedWithNoPoints()
+    {
+        var ended = new GameRoundEndedEvent(new CurrentLevelModel(Level(903)));
+        ended.onTrack(ended.props);
+        Assert.Contains(Fabric.Answers.Answers.Logged, line => line.StartsWith("level_end 903 0 False"));
+    }
 }

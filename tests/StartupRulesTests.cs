@@ -1,4 +1,5 @@
 using System.Globalization;
+using RSG;
 using Xunit;
 
 [Collection("in-process game")]
@@ -49,5 +50,21 @@ public class StartupRulesTests
             Assert.Equal("/u1/levels/1/105", server.Asked[0]);
         }
         GlobalConfig.gamesApiUrl = api;
+    }
+
+    [Fact]
+    public void AStartThatFailsRejectsTheReadyPromiseAndLetsTheNextStartTryAgain()
+    {
+        (string api, SeasonsList seasons, Promise<string> ready) = (GlobalConfig.gamesApiUrl, SeasonsList.i, State.isReadyPromise);
+        using (var server = new Loopback(path => path.Contains("/seasons/") ? "null" : "[]"))
+        {
+            GlobalConfig.gamesApiUrl = server.Url + "u1";
+            State.gameInited = false;
+            Promise<string> failed = State.i.InitGame(new UserModel());
+            InProcess.Until(() => failed.CurState != PromiseState.Pending);
+            Assert.Equal(PromiseState.Rejected, failed.CurState);
+            Assert.False(State.gameInited);
+        }
+        (GlobalConfig.gamesApiUrl, SeasonsList.i, State.isReadyPromise, State.gameInited) = (api, seasons, ready, true);
     }
 }

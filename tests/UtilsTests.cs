@@ -1,3 +1,5 @@
+using System.IO;
+using UnityEngine;
 using Xunit;
 
 public class UtilsTests
@@ -21,5 +23,16 @@ public class UtilsTests
         var user = Utils.FromJson<UserModel>("{\"id\":\"u1\",\"gameState\":null}");
         Assert.Equal("u1", user.id);
         Assert.NotNull(user.gameState);
+    }
+
+    [Fact]
+    public void IniTakesBlankLinesAndTheLastOfARepeatedKey()
+    {
+        string file = Path.Combine(Resources.Folder, "iniTest.txt");
+        File.WriteAllText(file, "a:1\n\nb:http://127.0.0.1:1\na:2\n");
+        var ini = Utils.ReadINI("iniTest");
+        File.Delete(file);
+        Assert.Equal("2", ini["a"]);
+        Assert.Equal("http://127.0.0.1:1", ini["b"]);
     }
 }

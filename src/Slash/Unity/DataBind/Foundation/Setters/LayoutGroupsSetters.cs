@@ -13,7 +13,10 @@ namespace Slash.Unity.DataBind.Foundation.Setters
 		protected override void OnValueChanged( float maxItems )
 		{
 			HorizontalLayoutGroup hlg = GetComponent<HorizontalLayoutGroup>();
-			hlg.spacing = ( totalSpace * 1.05f ) / (float) maxItems;
+			// With no items there is nothing to space, and the spacing stays as it was.
+			if ( maxItems > 0 ) {
+				hlg.spacing = ( totalSpace * 1.05f ) / (float) maxItems;
+			}
 		}
 	}
 

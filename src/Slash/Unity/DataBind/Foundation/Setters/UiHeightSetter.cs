@@ -33,13 +33,13 @@ namespace Slash.Unity.DataBind.Foundation.Setters {
             LayoutElement layout = base.gameObject.GetComponent<LayoutElement>();
             if (layout != null) {
                 LeanTween.value(base.gameObject, (float val) => {
-                    layout.minHeight = hgt;
-                    layout.preferredHeight = hgt;
+                    layout.minHeight = val;
+                    layout.preferredHeight = val;
                 }, size.y, hgt, 0.3f).setEase(LeanTweenType.easeOutCubic);
             } else {
                 LeanTween.value(base.gameObject, (float val) => {
                     var newRectTransform = (base.transform as RectTransform);
-                    newRectTransform.sizeDelta = new Vector2(size.x, hgt);
+                    newRectTransform.sizeDelta = new Vector2(size.x, val);
                 }, size.y, hgt, 0.3f).setEase(LeanTweenType.easeOutCubic);
             }
         }

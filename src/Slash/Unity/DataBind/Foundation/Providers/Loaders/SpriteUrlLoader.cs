@@ -51,7 +51,7 @@ namespace Slash.Unity.DataBind.Foundation.Providers.Loaders
 		{
 			string url = Data.GetValue<string>();
 
-			if (url == null || url == spriteUrl )
+			if (url == spriteUrl )
 			{
 				// Sprite url didn't change
 				return;
@@ -59,9 +59,9 @@ namespace Slash.Unity.DataBind.Foundation.Providers.Loaders
 
 			spriteUrl = url;
 
-			if (url.StartsWith("http:/") || url.StartsWith("https:/")) {
-				// Load image from network
-				LeanLoader.load(url, new LLOptions().setUseCache(true).setOnLoad(onImageLoaded));
+			if (url != null && (url.StartsWith("http:/") || url.StartsWith("https:/"))) {
+				// Load image from network; a load for an url that was since replaced is dropped
+				LeanLoader.load(url, new LLOptions().setUseCache(true).setOnLoad(tex => { if (url == spriteUrl) onImageLoaded(tex); }));
 			} else {
 				// Loaded from Assets/Resource
 				sprite = (url == null ? 

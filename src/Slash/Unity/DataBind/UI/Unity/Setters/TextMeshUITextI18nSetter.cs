@@ -25,7 +25,7 @@ namespace Slash.Unity.DataBind.UI.Unity.Setters
             if (this.Target != null) {
 
                 // Without a key the raw bound value is shown untranslated.
-                if (i18nKey != null) {
+                if (!string.IsNullOrEmpty(i18nKey)) {
                     newValue = i18n.__(i18nKey, newValue);
                 }
                 this.Target.text = newValue;
