@@ -121,13 +121,14 @@ public class FailPopupController : Popup
           ShowStamp().setOnComplete(() => {
             Shake().setOnComplete(() => {
               EnergyOff().setOnComplete(() => {
-                ShowRetry();
+                ShowRetry().setOnComplete(action);
               });
             });
           });
         });
       });
-    } catch(Exception) {
+    } catch(Exception e) {
+      Debug.LogError(e);
     }
   }
 

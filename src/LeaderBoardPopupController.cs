@@ -27,13 +27,13 @@ public class LeaderBoardPopupController : Popup
     float spacing = layout.spacing;
     RectTransform rtContent = itemsContent.transform as RectTransform;
     Promise result = new Promise();
-    // The result resolves only after the leaders arrive, bind and finish the enter tween. An
-    // exception is logged and the result is left unresolved.
+    // The result resolves only after the leaders arrive, bind and finish the enter tween. A failed
+    // request rejects it, and so does an exception, which is logged.
     GameConnect.GetLeaderBoard(CurrentLevelModel.i.levelNumber)
       .Done((List<LeaderBoardItemModel> leaders) => {
         try {
-          LeaderBoardCtxHolder.Bind(leaders);
           leaders.ForEach((ldr) => ldr.Init());
+          LeaderBoardCtxHolder.Bind(leaders);
           if (rtContent != null && content != null)
           {
             // Width is count * spacing + 20. For example, 5 leaders at spacing 100 give 520, and
@@ -45,8 +45,9 @@ public class LeaderBoardPopupController : Popup
         catch (Exception ex)
         {
           Debug.LogError(ex);
+          result.Reject(ex);
         }
-      });
+      }, ex => result.Reject(ex));
     return result;
   }
   

@@ -60,7 +60,7 @@ public class NoLivesPopupController : Popup
 
 	void WatchVideo() 
 	{
-		Ads.Show(new BuyTimeVideo(), () => {
+		Ads.Show(new BuyEnergyVideo(), () => {
 			// A finished video grants exactly one life; if the server call fails the popup just
 			// closes.
 			UserConnect.RefillLives(1).Done(userModel => ProcessBuy(1, userModel), e => Close());
@@ -149,7 +149,7 @@ public class NoLivesPopupController : Popup
 		if (UserModel.i.gameState.chips >= gs.refillLivesCost)
 		{
 			UserConnect.RefillLives().Done (userModel => {
-				Coola.TrackEvent (new VirtualPurchaseEvent(VirtualItem.moves, userModel.gameState.maxLives, gs.refillLivesCost));
+				Coola.TrackEvent (new VirtualPurchaseEvent(VirtualItem.lives, userModel.gameState.maxLives, gs.refillLivesCost));
 				ProcessBuy(userModel.gameState.maxLives, userModel);
 			}, e => OutOfChips(gs.refillLivesCost));
 		}
@@ -162,6 +162,7 @@ public class NoLivesPopupController : Popup
 	static private void OutOfChips(int chips)
 	{
 		ShopPopupController.OutOfChipsTitle();
+		Nav.HidePopup(Popups.NO_LIVES);
 
 		// After a purchase in the shop the refill is tried again; if the shop is cancelled this
 		// popup is reopened.

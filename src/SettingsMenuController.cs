@@ -92,7 +92,7 @@ public class SettingsMenuController : MonoBehaviour
                                     () => { Nav.GoMap("abort_level"); }
                                 );
                             }
-                            catch (System.Exception e) { }
+                            catch (System.Exception e) { Debug.LogError(e); Nav.GoMap("abort_level"); }
                         });
                 });
             },
@@ -140,7 +140,7 @@ public class SettingsMenuController : MonoBehaviour
 
                             Nav.ShowPopup(Popups.MISSION);
                         }
-                        catch (System.Exception e) { }
+                        catch (System.Exception e) { Debug.LogError(e); LevelController.isRetry = true; Nav.ShowPopup(Popups.MISSION); }
                     });
             },
             cancelKey = "retryCancel",

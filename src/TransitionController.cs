@@ -50,8 +50,9 @@ public class TransitionController : MonoBehaviour {
     public static Promise initialized = new Promise();
 
     private void Start() {
-        // Sets i again even on a duplicate, which Destroy only removes at the end of the frame.
-        i = this;
+        // A duplicate, which Destroy only removes at the end of the frame, leaves i alone, and a
+        // Show or Hide made before Start keeps the promises it handed out.
+        if (i != this || transitionedOut != null) return;
         transitionedIn = new Promise();
         transitionedOut = new Promise();
         // Both promises start resolved so waiters don't block before the first transition.
@@ -131,11 +132,12 @@ public class TransitionController : MonoBehaviour {
     }
 
     private Promise TransitionOut(float delay) {
-        // Repeated hides during an exit return the same promise. starsOn is cleared first, so the
-        // star chain winds down during the 2 × starSpeed delay.
+        // Repeated hides during an exit return the same promise, as does a hide after a show, which
+        // keeps the one the show made. starsOn is cleared first, so the star chain winds down during
+        // the 2 × starSpeed delay.
         if (!transitioningOut) {
             transitioningOut = true;
-            transitionedOut = new Promise();
+            if (transitionedOut == null || transitionedOut.CurState != RSG.PromiseState.Pending) transitionedOut = new Promise();
             starsOn = false;
             LeanTween.alpha(panel.transform as RectTransform, 0, starSpeed).setDelay(starSpeed * 2).setOnComplete(() => {
                 LeanTween.alpha(transition.transform as RectTransform, 0, transSpeed).setEase(LeanTweenType.easeInOutCubic);

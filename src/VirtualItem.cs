@@ -2,5 +2,6 @@ public enum VirtualItem
 {
 	moves,
 	time,
-	upgrade
+	upgrade,
+	lives
 }

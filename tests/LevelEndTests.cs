@@ -153,4 +153,15 @@ public class LevelEndRulesTests
         ended.onTrack(ended.props);
         Assert.Contains(Fabric.Answers.Answers.Logged, line => line.StartsWith("level_end 903 0 False"));
     }
+
+    [Fact]
+    public void TheFailPopupsShowSettlesAtTheEndOfItsEnterChain()
+    {
+        var popup = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Popups/FailPopup"), Vector3.zero, Quaternion.identity).GetComponent<FailPopupController>();
+        bool shown = false;
+        popup.OnShow().Done(() => shown = true);
+        InProcess.Frames(4f);
+        Assert.True(shown);
+        Object.DestroyImmediate(popup.gameObject);
+    }
 }

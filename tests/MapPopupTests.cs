@@ -49,4 +49,20 @@ public class MapLevelRulesTests
         Object.DestroyImmediate(locked);
         Object.DestroyImmediate(noLives);
     }
+
+    [Fact]
+    public void ALeaderBoardTheServerAnswersWithAnErrorRejectsItsShow()
+    {
+        string api = GlobalConfig.gamesApiUrl;
+        using (var server = new Loopback(path => "{\"error\":\"no level 1\"}"))
+        {
+            GlobalConfig.gamesApiUrl = server.Url + "u1";
+            var popup = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Popups/LeaderBoardPopup"), Vector3.zero, Quaternion.identity).GetComponent<LeaderBoardPopupController>();
+            bool rejected = false;
+            popup.OnShow().Done(() => { }, e => rejected = true);
+            InProcess.Until(() => rejected);
+            Object.DestroyImmediate(popup.gameObject);
+        }
+        GlobalConfig.gamesApiUrl = api;
+    }
 }

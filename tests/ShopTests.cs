@@ -23,7 +23,7 @@ public class ShopHostTests
     }
 
     [Fact]
-    public void NoLivesRefillsWithChipsThenOutOfChipsOpensTheShopWhoseRefusedBuyAddsNothingThenAVideoGivesALife()
+    public void NoLivesRefillsWithChipsThenOutOfChipsOpensTheShopWhoseRefusedBuyAddsNothingAndRefillOpensItAgainThenAVideoGivesALife()
     {
         GameServer.Start();
         string dir = Directory.CreateTempSubdirectory("shop-").FullName;
@@ -35,12 +35,13 @@ public class ShopHostTests
         Assert.Equal((6, 40), Server(user));
         Assert.Equal((0, 40), Server(user, 6));
         string shop = HostRun.Run(new[] { "wait 6", "click refill", "wait 2", "show", "click ShopItem(Clone)/button", "wait 2", "show",
-            "click watchVideo", "wait 2", "quit" }, null, dir);
+            "click Level1", "click refill", "wait 2", "show", "click close", "wait 2", "click watchVideo", "wait 2", "quit" }, null, dir);
         Directory.Delete(dir, true);
         Assert.Contains("popup: ShopPopup(Clone)", shop);
         Assert.Contains("[STORE] purchase chips_1500 not paid", shop);
         Assert.Contains("popup: NoMoreLivesPopup(Clone)", shop.Substring(shop.IndexOf("not paid")));
-        Assert.Contains("[ADS] show buyTimeVideo", shop);
+        Assert.Contains("popup: ShopPopup(Clone)", shop.Substring(shop.IndexOf("not paid")));
+        Assert.Contains("[ADS] show buyEnergyVideo", shop);
         Assert.Equal((1, 40), Server(user));
         Assert.DoesNotContain("Exception", login + refill + shop);
     }

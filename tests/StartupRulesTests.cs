@@ -1,5 +1,6 @@
 using System.Globalization;
 using RSG;
+using UnityEngine;
 using Xunit;
 
 [Collection("in-process game")]
@@ -66,5 +67,21 @@ public class StartupRulesTests
             Assert.False(State.gameInited);
         }
         (GlobalConfig.gamesApiUrl, SeasonsList.i, State.isReadyPromise, State.gameInited) = (api, seasons, ready, true);
+    }
+
+    [Fact]
+    public void AShowBeforeTheTransitionsStartAndTheHideAfterItSettleTheirPromises()
+    {
+        var transition = new GameObject("Transition", typeof(TransitionController)).GetComponent<TransitionController>();
+        transition.transition = transition.panel = transition.star1 = transition.star2 = transition.star3 = new GameObject("part");
+        bool shown = false, hidden = false;
+        TransitionController.Show().Done(() => shown = true);
+        transition.transitionedOut.Done(() => hidden = true);
+        InProcess.Frames(2f);
+        TransitionController.Hide();
+        InProcess.Frames(2f);
+        Assert.True(shown && hidden);
+        Object.DestroyImmediate(transition.transition);
+        Object.DestroyImmediate(transition.gameObject);
     }
 }
