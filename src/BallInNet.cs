@@ -22,11 +22,13 @@ public class BallInNet : MonoBehaviour
 		friction.friction = inNetFriction;
 	}
 	/// <summary>
-	/// Unity also calls Reset in the editor, where friction is unassigned.
+	/// Unity also calls Reset in the editor, where friction is unassigned and so left alone.
 	/// </summary>
 	void Reset() {
 		inNet = false;
-		friction.friction = originalFriction;
+		if (friction != null) {
+			friction.friction = originalFriction;
+		}
 	}
 
     void Update() {

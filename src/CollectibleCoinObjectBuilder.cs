@@ -92,7 +92,8 @@ public class CollectibleCoinObjectBuilder : CollectibleObjectBuilder
 
     /// <summary>
     /// Cancels the idle bounce before the exit tweens; the 2.5 s delayed call destroys the object
-    /// after the 0.5 + 1 s chip motion.
+    /// after the 0.5 + 1 s chip motion. The call returned at the same time is the caller's to
+    /// complete, so its handler does not replace the destroy.
     /// </summary>
     LTDescr tweenOut()
     {
@@ -110,11 +111,12 @@ public class CollectibleCoinObjectBuilder : CollectibleObjectBuilder
             LeanTween.scale(shadow, Vector3.zero, 0.2f).setEase(LeanTweenType.easeInQuad);
         });
 
-        return LeanTween.delayedCall(2.5f, () =>
+        LeanTween.delayedCall(2.5f, () =>
         {
             LeanTween.cancel(gameObject);
             Destroy(gameObject);
         });
+        return LeanTween.delayedCall(2.5f, () => { });
     }
     
     public static void ResetForExport()

@@ -8,6 +8,7 @@ public class CrazyConeTutorialObjectBuilder : LevelObjectBuilder
     public GameObject arrow;
     private bool shot;
     private string tutorialId;
+    private Action shotHandler;
 
     /// <summary>
     /// Arrow and text start invisible and fade in one second after enhance.
@@ -26,14 +27,20 @@ public class CrazyConeTutorialObjectBuilder : LevelObjectBuilder
             tutorialId = obj.GetStringProp("tutorialId");
             Scale(obj.scale);
 
+            // Skipped if a shot within the first second has started the fade-out.
             LeanTween.delayedCall(1f, () =>
             {
+                if (shot)
+                {
+                    return;
+                }
                 LeanTween.alpha(arrow, 1f, 0.3f);
                 LeanTween.value(text.gameObject, (float val) => { text.faceColor = new Color(0, 0, 0, val); }, 0f, 1f, 0.3f);
             });
 
-            // The hint is logged and fades only on the first shot; later shots do nothing.
-            ProxyDragAndShoot.onShoot += () =>
+            // The hint is logged and fades only on the first shot; later shots do nothing. The
+            // handler is added to a static event and removed at destroy.
+            shotHandler = () =>
             {
                 if (!shot)
                 {
@@ -43,11 +50,17 @@ public class CrazyConeTutorialObjectBuilder : LevelObjectBuilder
                     LeanTween.value(text.gameObject, (float val) => { text.faceColor = new Color(0, 0, 0, val); }, 1f, 0f, 0.6f);
                 }
             };
+            ProxyDragAndShoot.onShoot += shotHandler;
         }
-        catch (Exception)
+        catch (Exception e)
         {
-
+            Debug.LogError(e);
         }
+    }
+
+    void OnDestroy()
+    {
+        ProxyDragAndShoot.onShoot -= shotHandler;
     }
 
     public override LevelObjectModel exportModel(GameObject lvlObj)

@@ -22,6 +22,11 @@ public class GoalAnim : MonoBehaviour
         GoalController.goalScoredAction += Animate;
     }
 
+    private void OnDestroy()
+    {
+        GoalController.goalScoredAction -= Animate;
+    }
+
     /// <summary>
     /// Runs reset, then enter plus pause, then exit, then reset again; each step starts from the
     /// previous step's completion callback.

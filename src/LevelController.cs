@@ -282,8 +282,8 @@ public class LevelController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Exports every active child into the level definition. Empty property maps are stored as
-	/// null, and the id is cleared before the definition is written out as JSON.
+	/// Exports every active child that has a builder into the level definition. Empty property maps
+	/// are stored as null, and the id is cleared before the definition is written out as JSON.
 	/// </summary>
 	public void SaveLevel(){
 		isDevLevel = true;
@@ -294,6 +294,9 @@ public class LevelController : MonoBehaviour {
 			if (child.gameObject.activeSelf) {
 				GameObject unit = child.gameObject;
 				LevelObjectBuilder builder = unit.GetComponent<LevelObjectBuilder> ();
+				if(builder == null){
+					continue;
+				}
 				LevelObjectModel model = builder.exportModel (child.gameObject);
 				if(model.properties != null && model.properties.Count == 0){
 					model.properties = null;
@@ -370,7 +373,8 @@ public class LevelController : MonoBehaviour {
 
 	/// <summary>
 	/// Resolves any pending shot so the stop check in Update can start. On turn-based levels, input
-	/// stays off until shotDone resolves once all units have stopped.
+	/// stays off until shotDone resolves once all units have stopped, and after it too if that stop
+	/// ended the level.
 	/// </summary>
 	public void Shoot(){
 		lastShot = Time.time;
@@ -390,7 +394,7 @@ public class LevelController : MonoBehaviour {
 		shotDone.Done ((string res) => {
 			try{
 				shotInProgress = new Promise<string> ();
-				CurrentLevelModel.i.PlayEnabled = true;
+				CurrentLevelModel.i.PlayEnabled = IsRunning;
 			}catch(Exception){
 			}
 		});
@@ -711,7 +715,8 @@ public class LevelController : MonoBehaviour {
 					CurrentLevelModel.i.EndPlay (Time.time);
 					Coola.TrackEvent(new EndPlayEvent());
 					UserModel.UpdateFullLifePush ();
-				}catch(Exception){
+				}catch(Exception e){
+					Debug.LogError(e);
 				}
 			});
 	}

@@ -38,7 +38,7 @@ public class LevelTimerController : MonoBehaviour {
 				StopFlash (true);
 			}
 		} else {
-			if (red) {
+			if (red || flashing) {
 				StopFlash (false);
 			}
 		}

@@ -9,6 +9,7 @@ public class MultiBallTutorialObjectBuilder : LevelObjectBuilder
 {
     bool shot = false;
     string tutorialId;
+    Action shotHandler;
     public TMPro.TextMeshPro text;
     public GameObject arrowRight;
 	public GameObject arrowLeft;
@@ -20,9 +21,9 @@ public class MultiBallTutorialObjectBuilder : LevelObjectBuilder
             text.text = Mgl.I18n.Instance.__("multiBallTut", CurrentLevelModel.i.level.winReq.goals.ToString());
             tutorialId = obj.GetStringProp("tutorialId");
             Scale(obj.scale);
-            // The handler is added to a static event and never removed, so the shot flag keeps the
+            // The handler is added to a static event and removed at destroy; the shot flag keeps the
             // fade and log to the first shot only.
-            ProxyDragAndShoot.onShoot += () =>
+            shotHandler = () =>
             {
                 if (!shot)
                 {
@@ -36,13 +37,19 @@ public class MultiBallTutorialObjectBuilder : LevelObjectBuilder
                     }, 1f, 0f, 0.6f);
                 }
             };
+            ProxyDragAndShoot.onShoot += shotHandler;
         }
         catch (Exception e)
         {
-
+            Debug.LogError(e);
         }
         finally { }
 
+    }
+
+    void OnDestroy()
+    {
+        ProxyDragAndShoot.onShoot -= shotHandler;
     }
 
     /// <summary>

@@ -31,7 +31,7 @@ public class OpponentObjectBuilder : LevelObjectBuilder
         }
         catch (Exception e)
         {
-
+            Debug.LogError(e);
         }
         finally { }
     }
@@ -48,7 +48,7 @@ public class OpponentObjectBuilder : LevelObjectBuilder
     void Update()
     {
         Patrol.DoUpdate(patrol, this.transform);
-        if (patrol != null && isPatrolActive != patrol.IsActive)
+        if (Patrol.IsValid(patrol) && isPatrolActive != patrol.IsActive)
         {
             isPatrolActive = patrol.IsActive;
             ChangeTop();

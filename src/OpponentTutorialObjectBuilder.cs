@@ -8,6 +8,7 @@ public class OpponentTutorialObjectBuilder : LevelObjectBuilder
 {
     bool shot = false;
     string tutorialId;
+    Action shotHandler;
     public TMPro.TextMeshPro text;
     public GameObject arrowRight;
     public GameObject arrowLeft;
@@ -33,10 +34,14 @@ public class OpponentTutorialObjectBuilder : LevelObjectBuilder
             text.text = Mgl.I18n.Instance.__("opponentTut", CurrentLevelModel.i.level.winReq.goals.ToString());
             tutorialId = obj.GetStringProp("tutorialId");
             Scale(obj.scale);
-			// A shot within the first second starts the fade-out, and the delayed fade-in can then
-			// run after it and show the overlay again.
+			// A shot within the first second has started the fade-out, so the delayed fade-in is
+			// skipped then.
 			LeanTween.delayedCall(1f, () =>
 			{
+				if (shot)
+				{
+					return;
+				}
 				LeanTween.alpha(arrowRight, 1f, 0.3f);
                 LeanTween.alpha(arrowLeft, 1f, 0.3f);
 				LeanTween.value(text.gameObject, (val) =>
@@ -44,9 +49,9 @@ public class OpponentTutorialObjectBuilder : LevelObjectBuilder
 					text.faceColor = new Color(0f, 0f, 0f, val);
 				}, 0f, 1f, 0.3f);
 			});
-            // Added to a static event and never removed; the shot flag keeps the log and fade-out
-            // to the first shot.
-            ProxyDragAndShoot.onShoot += () =>
+            // Added to a static event and removed at destroy; the shot flag keeps the log and
+            // fade-out to the first shot.
+            shotHandler = () =>
             {
                 if (!shot)
                 {
@@ -60,12 +65,18 @@ public class OpponentTutorialObjectBuilder : LevelObjectBuilder
                     }, 1f, 0f, 0.6f);
                 }
             };
+            ProxyDragAndShoot.onShoot += shotHandler;
         }
         catch (Exception e)
         {
-
+            Debug.LogError(e);
         }
         finally { }
+    }
+
+    void OnDestroy()
+    {
+        ProxyDragAndShoot.onShoot -= shotHandler;
     }
 
     public override LevelObjectModel exportModel(GameObject lvlObj)

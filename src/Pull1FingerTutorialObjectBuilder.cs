@@ -10,6 +10,7 @@ public class Pull1FingerTutorialObjectBuilder : LevelObjectBuilder
     bool pulled = false;
     bool shot = false;
     string tutorialId;
+    Action unitChosenHandler, shotHandler;
     public TMPro.TextMeshPro text;
     public GameObject hand;
     public GameObject arrow;
@@ -34,8 +35,13 @@ public class Pull1FingerTutorialObjectBuilder : LevelObjectBuilder
            
             tutorialId = obj.GetStringProp("tutorialId");
             Scale(obj.scale);
+			// Skipped if a unit was chosen within the first second, as the fade-out has started.
 			LeanTween.delayedCall(1f, () =>
 			{
+				if (pulled)
+				{
+					return;
+				}
                 LeanTween.alpha(hand, 1f, 0.3f);
                 LeanTween.alpha(arrow, 1f, 0.3f);
                 LeanTween.alpha(shotArrow, 1f, 0.3f);
@@ -54,7 +60,8 @@ public class Pull1FingerTutorialObjectBuilder : LevelObjectBuilder
 					}
 				});
 			});
-            ProxyDragAndShoot.onUnitChosen += () =>
+            // Both handlers are added to static events and removed at destroy.
+            unitChosenHandler = () =>
             {
 				if (!pulled)
 				{
@@ -73,7 +80,8 @@ public class Pull1FingerTutorialObjectBuilder : LevelObjectBuilder
 
 				}
 			};
-			ProxyDragAndShoot.onShoot += () =>
+			ProxyDragAndShoot.onUnitChosen += unitChosenHandler;
+			shotHandler = () =>
 			{
                 if (!shot)
                 {
@@ -81,12 +89,19 @@ public class Pull1FingerTutorialObjectBuilder : LevelObjectBuilder
 					GameConnect.LogTutorial(new TutorialModel(tutorialId));
                 }
 			};
+			ProxyDragAndShoot.onShoot += shotHandler;
         }
         catch (Exception e)
         {
-
+            Debug.LogError(e);
         }
         finally { }
+    }
+
+    void OnDestroy()
+    {
+        ProxyDragAndShoot.onUnitChosen -= unitChosenHandler;
+        ProxyDragAndShoot.onShoot -= shotHandler;
     }
 
     public override LevelObjectModel exportModel(GameObject lvlObj)

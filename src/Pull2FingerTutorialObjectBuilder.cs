@@ -6,6 +6,7 @@ public class Pull2FingerTutorialObjectBuilder : LevelObjectBuilder
 	private bool shot = false;
 	
 	private string tutorialId;
+	private System.Action unitChosenHandler, shotHandler;
 	
 	public TMPro.TextMeshPro text1;
 	public TMPro.TextMeshPro text2;
@@ -92,8 +93,8 @@ public class Pull2FingerTutorialObjectBuilder : LevelObjectBuilder
 				});
 			
 			// Either event hides the tutorial, and each flag makes sure its handler acts only
-			// once.
-			ProxyDragAndShoot.onUnitChosen += () => 
+			// once. Both handlers are added to static events and removed at destroy.
+			unitChosenHandler = () => 
 				{
 					if(!pulled)
 					{
@@ -101,8 +102,9 @@ public class Pull2FingerTutorialObjectBuilder : LevelObjectBuilder
 						HideAll();
 					}
 				};
+			ProxyDragAndShoot.onUnitChosen += unitChosenHandler;
 			
-			ProxyDragAndShoot.onShoot += () => 
+			shotHandler = () => 
 			{				
 				if(!shot)
 				{
@@ -113,10 +115,18 @@ public class Pull2FingerTutorialObjectBuilder : LevelObjectBuilder
 					GameConnect.LogTutorial(new TutorialModel(tutorialId));
 				}
 			};
+			ProxyDragAndShoot.onShoot += shotHandler;
 		}
-		catch(System.Exception)
+		catch(System.Exception e)
 		{
+			Debug.LogError(e);
 		}
+	}
+	
+	void OnDestroy()
+	{
+		ProxyDragAndShoot.onUnitChosen -= unitChosenHandler;
+		ProxyDragAndShoot.onShoot -= shotHandler;
 	}
 	
 	public override LevelObjectModel exportModel (GameObject lvlObj)

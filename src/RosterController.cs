@@ -7,6 +7,7 @@ public class RosterController : MonoBehaviour
     public GameObject content;
     VerticalLayoutGroup layout;
     int items;
+    bool moving;
     public static System.Action onOpen;
 
     public static bool isOpen = false;
@@ -30,19 +31,25 @@ public class RosterController : MonoBehaviour
         if (isOpen) return;
         CurrentLevelModel.i.PlayEnabled = false;
         isOpen = true;
+        moving = true;
 
         LeanTween.moveLocalY(gameObject, gameObject.transform.localPosition.y + 580f, 0.5f)
-            .setEase(LeanTweenType.easeInCubic);
+            .setEase(LeanTweenType.easeInCubic)
+            .setOnComplete(() => {
+                moving = false;
+            });
         
         if (onOpen != null) onOpen();
     }
 
     void CloseRoster()
     {
-        if (!isOpen) return;
+        if (!isOpen || moving) return;
+        moving = true;
         LeanTween.moveLocalY(gameObject, gameObject.transform.localPosition.y - 580f, 0.5f)
             .setEase(LeanTweenType.easeInCubic)
             .setOnComplete(() => {
+                moving = false;
                 isOpen = false;
                 CurrentLevelModel.i.PlayEnabled = true;
             });

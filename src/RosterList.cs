@@ -3,8 +3,8 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Global player list. Init appends players to the same list it iterates, which throws a
-/// collection-modified exception when the list is not empty.
+/// Global player list. Init appends the list's own players to it once more; Add walks a copy of
+/// the list it is given, so appending a list to itself does not throw.
 /// </summary>
 public class RosterList : Object
 {
@@ -34,7 +34,7 @@ public class RosterList : Object
 	
 	public void Add(List<PlayerModel> list)
 	{
-		foreach( PlayerModel p in list ) {
+		foreach( PlayerModel p in list.ToArray() ) {
 			players.Add(p);
 		}
 	}

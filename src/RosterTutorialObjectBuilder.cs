@@ -8,6 +8,7 @@ public class RosterTutorialObjectBuilder : LevelObjectBuilder
 {
     bool shot = false;
     string tutorialId;
+    Action openHandler;
     public TMPro.TextMeshPro text;
     public GameObject arrow;
     public GameObject finger;
@@ -29,8 +30,13 @@ public class RosterTutorialObjectBuilder : LevelObjectBuilder
             text.text = Mgl.I18n.Instance.__("checkRoster");
             tutorialId = obj.GetStringProp("tutorialId");
             Scale(obj.scale);
+			// Skipped if the roster was opened within the first second, as the fade-out has started.
 			LeanTween.delayedCall(1f, () =>
 			{
+				if (shot)
+				{
+					return;
+				}
 				LeanTween.alpha(arrow, 1f, 0.3f);
 				LeanTween.value(text.gameObject, (val) =>
 				{
@@ -47,7 +53,8 @@ public class RosterTutorialObjectBuilder : LevelObjectBuilder
 					}
 				});
 			});
-            RosterController.onOpen += () =>
+            // Added to a static event and removed at destroy.
+            openHandler = () =>
             {
                 if (!shot)
                 {
@@ -67,12 +74,18 @@ public class RosterTutorialObjectBuilder : LevelObjectBuilder
 					});
                 }
             };
+            RosterController.onOpen += openHandler;
         }
         catch (Exception e)
         {
-
+            Debug.LogError(e);
         }
         finally { }
+    }
+
+    void OnDestroy()
+    {
+        RosterController.onOpen -= openHandler;
     }
 
     public override LevelObjectModel exportModel(GameObject lvlObj)

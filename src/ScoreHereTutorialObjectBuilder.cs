@@ -9,6 +9,7 @@ public class ScoreHereTutorialObjectBuilder : LevelObjectBuilder
     bool pulled = false;
     bool shot = false;
     string tutorialId;
+    Action unitChosenHandler, shotHandler;
     public TMPro.TextMeshPro text;
     public GameObject arrow;
     public GameObject goal;
@@ -32,6 +33,10 @@ public class ScoreHereTutorialObjectBuilder : LevelObjectBuilder
             Scale(obj.scale);
             LeanTween.delayedCall(1f, () =>
             {
+                if (pulled)
+                {
+                    return;
+                }
                 LeanTween.alpha(arrow, 1f, 0.3f);
                 LeanTween.alpha(goal, 1f, 0.3f);
                 LeanTween.value(text.gameObject, (val) =>
@@ -39,9 +44,9 @@ public class ScoreHereTutorialObjectBuilder : LevelObjectBuilder
                     text.faceColor = new Color(0f, 0f, 0f, val);
                 }, 0f, 1f, 0.3f);
             });
-            // Choosing a unit within the first second does not stop the later fade-in, which can
-            // show the overlay again.
-            ProxyDragAndShoot.onUnitChosen += () =>
+            // Choosing a unit within the first second starts the fade-out, so the later fade-in
+            // is skipped. Both handlers are added to static events and removed at destroy.
+            unitChosenHandler = () =>
             {
                 if (!pulled)
                 {
@@ -55,9 +60,10 @@ public class ScoreHereTutorialObjectBuilder : LevelObjectBuilder
 
                 }
             };
+            ProxyDragAndShoot.onUnitChosen += unitChosenHandler;
 			// Logging waits for the shot, so choosing a unit without shooting hides the overlay
 			// but does not log.
-			ProxyDragAndShoot.onShoot += () =>
+			shotHandler = () =>
             {
                 if (!shot)
                 {
@@ -65,12 +71,19 @@ public class ScoreHereTutorialObjectBuilder : LevelObjectBuilder
                     GameConnect.LogTutorial(new TutorialModel(tutorialId));
                 }
             };
+            ProxyDragAndShoot.onShoot += shotHandler;
         }
         catch (Exception e)
         {
-
+            Debug.LogError(e);
         }
         finally { }
+    }
+
+    void OnDestroy()
+    {
+        ProxyDragAndShoot.onUnitChosen -= unitChosenHandler;
+        ProxyDragAndShoot.onShoot -= shotHandler;
     }
 
     public override LevelObjectModel exportModel(GameObject lvlObj)

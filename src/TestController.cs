@@ -22,6 +22,10 @@ public class TestController : MonoBehaviour
     private void Start() {
         openWin.onClick.AddListener(OpenWin);
         closeWin.onClick.AddListener(CloseWin);
+        up.onClick.AddListener(Up);
+        down.onClick.AddListener(Down);
+        left.onClick.AddListener(Left);
+        right.onClick.AddListener(Right);
 
         // Once state is ready, binds a blank level with two of the three stars lit, so the win
         // popup has data to show.

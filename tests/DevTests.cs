@@ -78,6 +78,7 @@ public class DevRulesTests
         TestController test = scene.AddComponent<TestController>();
         test.openWin = new GameObject("openWin", typeof(Button)).GetComponent<Button>();
         test.closeWin = new GameObject("closeWin", typeof(Button)).GetComponent<Button>();
+        test.up = test.down = test.left = test.right = new GameObject("pad", typeof(Button)).GetComponent<Button>();
         Promise<string> ready = State.isReadyPromise;
         State.isReadyPromise = new Promise<string>();
         scene.SetActive(true);

@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class LevelPlayTests
 {
@@ -141,5 +143,85 @@ public class LevelRulesTests
         Call(ctrl, "UnitsStopped");
         Assert.Equal(LevelResultReason.OUT_OF_MOVES, CurrentLevelModel.i.resultReason);
         Assert.False(LevelController.IsRunning);
+    }
+
+    [Fact]
+    public void TheStopAfterTheLastMoveLeavesPlayOffUnderThePopup()
+    {
+        LevelController ctrl = Level(1, 0);
+        ctrl.Shoot();
+        LevelController.lastShot = Time.time - 2;
+        Call(ctrl, "Update");
+        Assert.Equal(LevelResultReason.OUT_OF_MOVES, CurrentLevelModel.i.resultReason);
+        Assert.False(CurrentLevelModel.i.PlayEnabled);
+    }
+
+    [Fact]
+    public void TheFlashingClockTurnsWhiteWhenTimeIsAddedBeforeZero()
+    {
+        var timer = new GameObject("timer").AddComponent<LevelTimerController>();
+        timer.time = new GameObject("time", typeof(Text));
+        LevelTimerController.timeLeft = 5;
+        InProcess.Frames(1f);
+        LevelTimerController.timeLeft = 40;
+        InProcess.Frames(1f);
+        Assert.All(Enumerable.Range(0, 8).Select(f => { InProcess.Frames(0.1f); return timer.time.GetComponent<Text>().color; }),
+            c => Assert.Equal(Color.white, c));
+        Object.DestroyImmediate(timer.gameObject);
+    }
+
+    [Fact]
+    public void TheRosterPressedTwiceWhileClosingComesBackToItsPlace()
+    {
+        var go = new GameObject("roster");
+        go.SetActive(false);
+        var roster = go.AddComponent<RosterController>();
+        roster.btn = new GameObject("btn", typeof(Button)).GetComponent<Button>();
+        roster.content = new GameObject("content", typeof(VerticalLayoutGroup));
+        go.SetActive(true);
+        InProcess.Frames(0.1f);
+        roster.btn.onClick.Invoke();
+        InProcess.Frames(1f);
+        roster.btn.onClick.Invoke();
+        InProcess.Frames(0.2f);
+        roster.btn.onClick.Invoke();
+        InProcess.Frames(1f);
+        Assert.Equal(0f, go.transform.localPosition.y, 3);
+        Object.DestroyImmediate(go);
+    }
+
+    [Fact]
+    public void LevelObjectsLetGoOfTheStaticEventsWhenDestroyed()
+    {
+        Level(1, 0);
+        ProxyDragAndShoot.onShoot = RosterController.onOpen = GoalController.goalScoredAction = null;
+        foreach (string type in new[] { "OpponentTutorial", "RosterTutorial" })
+        {
+            var o = (GameObject)Object.Instantiate(Resources.Load("Prefabs/LevelObjects/" + type), Vector3.zero, Quaternion.identity);
+            o.GetComponent<LevelObjectBuilder>().enhance(o, new LevelObjectModel(), null);
+            Object.DestroyImmediate(o);
+        }
+        var anim = new GameObject("anim");
+        anim.SetActive(false);
+        GoalAnim goal = anim.AddComponent<GoalAnim>();
+        (goal.topLine, goal.botLine, goal.text) = (new GameObject("top"), new GameObject("bot"), new GameObject("text", typeof(Text)));
+        goal.test = new GameObject("test", typeof(Button)).GetComponent<Button>();
+        anim.SetActive(true);
+        InProcess.Frames(0.1f);
+        Object.DestroyImmediate(anim);
+        Assert.Null(ProxyDragAndShoot.onShoot);
+        Assert.Null(RosterController.onOpen);
+        Assert.Null(GoalController.goalScoredAction);
+    }
+
+    [Fact]
+    public void TheRosterListInitAppendsItsOwnPlayersWithoutThrowing()
+    {
+        var player = new PlayerModel();
+        RosterList.i.Reset();
+        RosterList.i.players.Add(player);
+        RosterList.i.Init();
+        Assert.Equal(new[] { player, player }, RosterList.i.players);
+        RosterList.i.Reset();
     }
 }
