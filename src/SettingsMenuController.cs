@@ -135,12 +135,12 @@ public class SettingsMenuController : MonoBehaviour
 
                             Coola.TrackEvent(new GameRoundEndedEvent(CurrentLevelModel.i));
                             Coola.TrackEvent(new RestartLevelEvent(CurrentLevelModel.i));
-
-                            LevelController.isRetry = true;
-
-                            Nav.ShowPopup(Popups.MISSION);
                         }
-                        catch (System.Exception e) { Debug.LogError(e); LevelController.isRetry = true; Nav.ShowPopup(Popups.MISSION); }
+                        catch (System.Exception e) { Debug.LogError(e); }
+
+                        LevelController.isRetry = true;
+
+                        Nav.ShowPopup(Popups.MISSION);
                     });
             },
             cancelKey = "retryCancel",
