@@ -51,7 +51,7 @@ public class DragAndShoot : MonoBehaviour
         startTime = Time.time;
         rb = GetComponent<Rigidbody2D>();
 
-        shotArrow = Instantiate(shotArrowPrefab, transform.position, Quaternion.identity) as Transform;
+        shotArrow = Instantiate(shotArrowPrefab, transform.position, Quaternion.identity);
         shotArrow.parent = transform;
         shotArrow.localScale = new Vector3(0f, 0f, 0.1f);
 

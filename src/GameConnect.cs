@@ -388,16 +388,16 @@ public class GameConnect : MonoBehaviour {
 		var baseLineItem = items[0];
 		// Example: a baseline of 100 for 1.00 gives a price rate of 0.01 and a quantity rate of
 		// 100.
-		var baseLinePrcRate = baseLineItem.priceUsd / (float)baseLineItem.quantity;
-		var baseLineQtyRate = (float)baseLineItem.quantity / baseLineItem.priceUsd;
+		var baseLinePrcRate = baseLineItem.priceUsd / baseLineItem.quantity;
+		var baseLineQtyRate = baseLineItem.quantity / baseLineItem.priceUsd;
 
 		// 3. compute sale and bonus percentages for all other items
 		items.ForEach(delegate(ShopItemModel item) {
 			// The baseline item and any item sharing its productId are skipped and keep whatever
 			// salePct and bonusPct they arrived with.
 			if (item.productId != baseLineItem.productId) {
-				var currentPrcRate = item.priceUsd / (float)item.quantity;
-				var currentQtyRate = (float)item.quantity / item.priceUsd;
+				var currentPrcRate = item.priceUsd / item.quantity;
+				var currentQtyRate = item.quantity / item.priceUsd;
 				// Example: 500 for 4.00 has a price rate of 0.008, so the sale is (0.01 - 0.008) /
 				// 0.01 * 100 = 20; the int cast truncates toward zero.
 				item.salePct = (int)((baseLinePrcRate - currentPrcRate) / baseLinePrcRate * 100f);

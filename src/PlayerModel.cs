@@ -252,7 +252,7 @@ public class PlayerModel {
 				}
 				return cost;
 			} else if ( !isFinishedUpgrading ) {
-				return (int) upgrades.GetUpgrade(level).trainingChipsCost;
+				return upgrades.GetUpgrade(level).trainingChipsCost;
 			} else {
 				return 0;
 			}

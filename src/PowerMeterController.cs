@@ -41,7 +41,7 @@ public class PowerMeterController : MonoBehaviour
 	{
 		for (int i = 0; i < createCells; i ++) 
 		{
-			GameObject prefabObj = Instantiate (Resources.Load<GameObject>(prefab), Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject prefabObj = Instantiate (Resources.Load<GameObject>(prefab), Vector3.zero, Quaternion.identity);
 			var fillPiece = prefabObj.transform.GetChild(0).gameObject;
 			prefabObj.transform.SetParent (cells, false);
 		}

@@ -125,7 +125,7 @@ public class RefereeObjectBuilder : LevelObjectBuilder
                 YellowCardPopupController.Show();
             }
 
-            card = Instantiate(Resources.Load<GameObject>("Prefabs/LevelObjects/" + type + "Card"), this.transform.position, Quaternion.identity) as GameObject;
+            card = Instantiate(Resources.Load<GameObject>("Prefabs/LevelObjects/" + type + "Card"), this.transform.position, Quaternion.identity);
             if (type == "Yellow")
                 lastYellow = card;
             cardDock.AddItem(new DockItem(card, zoff), () =>

@@ -63,7 +63,7 @@ public class UserConnect : MonoBehaviour
 
 	private void IdentifyInCoola()
 	{
-		com.cooladata.tracking.sdk.unity.CoolaDataTracker.getInstance().setup(GlobalConfig.coolaKey, (string)null, UserModel.i.id);
+		com.cooladata.tracking.sdk.unity.CoolaDataTracker.getInstance().setup(GlobalConfig.coolaKey, null, UserModel.i.id);
 	}
 
 	/// <summary>

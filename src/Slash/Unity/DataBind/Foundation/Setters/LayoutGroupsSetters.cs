@@ -15,7 +15,7 @@ namespace Slash.Unity.DataBind.Foundation.Setters
 			HorizontalLayoutGroup hlg = GetComponent<HorizontalLayoutGroup>();
 			// With no items there is nothing to space, and the spacing stays as it was.
 			if ( maxItems > 0 ) {
-				hlg.spacing = ( totalSpace * 1.05f ) / (float) maxItems;
+				hlg.spacing = ( totalSpace * 1.05f ) / maxItems;
 			}
 		}
 	}
