@@ -225,7 +225,6 @@ public static class Coola
 
     public static Dictionary<string, object> AnswersDict(Dictionary<string, object> dict)
     {
-        var ansDict = new Dictionary<string, object>();
-        return ansDict;
+        return new Dictionary<string, object>();
     }
 }

@@ -318,9 +318,8 @@ public class DragAndShoot : MonoBehaviour
         // The normalize function cannot really deal with (0, 0) vectors (because there's no direction to speak of); it results in NaN values.
         shotVector.Normalize();
 
-        float playerPowerStat = playerPower;
         // Power 0 still gives 0.3 of full force, and power 10 gives 1.0.
-        float playerPowerImpact = 1f - powerStatsImpact + powerStatsImpact * (playerPowerStat / maxPlayerStat);
+        float playerPowerImpact = 1f - powerStatsImpact + powerStatsImpact * (playerPower / maxPlayerStat);
 
         // In the new visualization modes, the visualization needs the actual drag vector instead.
         Vector3 end = shotVector * magnitude * -1f * playerPowerImpact;

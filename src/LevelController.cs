@@ -243,10 +243,9 @@ public class LevelController : MonoBehaviour {
 				if (child.gameObject.activeSelf) {
 					GameObject unit = child.gameObject;
 					LevelObjectBuilder builder = unit.GetComponent<LevelObjectBuilder> ();
-					GameObject o = child.gameObject;
-					LevelObjectModel model = builder != null ? builder.exportModel (o) : null;
+					LevelObjectModel model = builder != null ? builder.exportModel (unit) : null;
 					if (builder != null) {
-						builder.enhance (o, model, this);
+						builder.enhance (unit, model, this);
 					}
 					unit.transform.SetParent (units.transform, false);
 				}

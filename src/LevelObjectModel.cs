@@ -77,8 +77,7 @@ public class LevelObjectModel {
 		if ( obj == null ) {
 			return null;
 		}
-		JObject r = obj as JObject;
-		return r;
+		return obj as JObject;
 	}
 
 	/// <summary>

@@ -98,17 +98,15 @@ public class PlayerModel {
 
 	public bool showTrainingTutorial1 {
 		get {
-			bool result = this.isNew && ! UserModel.clickedTrainButton && this.level == 1 && ! this.trainingActive;
-			return result;
+			return this.isNew && ! UserModel.clickedTrainButton && this.level == 1 && ! this.trainingActive;
 		}
 	}
 
 	public bool showTrainingTutorial2 {
 		get {
-			bool result = this.isNew && UserModel.clickedTrainButton && 
+			return this.isNew && UserModel.clickedTrainButton && 
 						UserModel.pausedAfterTrainButton && ! UserModel.clickedStartTrainingButton && this.level == 1
 						&& ! this.trainingActive;
-			return result;
 		}
 	}
 
@@ -150,8 +148,7 @@ public class PlayerModel {
 
 	public bool isTrainingView {
 		get {
-			bool result = training != null && training.active;
-			return result;
+			return training != null && training.active;
 		}
 	}
 	
@@ -160,8 +157,7 @@ public class PlayerModel {
 	/// </summary>
 	public bool isFinishedUpgrading {
 		get {
-			var r = upgrades.IsLast(level);
-			return r;
+			return upgrades.IsLast(level);
 		}
 	}
 
@@ -186,8 +182,7 @@ public class PlayerModel {
 		} else {
 			textKey = "timeMS";
 		}
-		string result = Mgl.I18n.Instance.__(textKey, hours, minutes, seconds);
-		return result;
+		return Mgl.I18n.Instance.__(textKey, hours, minutes, seconds);
 	}
 
 	public string trainingTimeText {
@@ -275,15 +270,13 @@ public class PlayerModel {
 
 	public bool trainingActive {
 		get {
-			bool r = training != null && training.active;
-			return r;
+			return training != null && training.active;
 		}
 	}
 
 	public bool trainingCompleted {
 		get {
-			var r = training != null && training.completionToken;
-			return r;
+			return training != null && training.completionToken;
 		}
 	}
 

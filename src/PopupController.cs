@@ -135,8 +135,7 @@ public class PopupController : MonoBehaviour
 
 			if(existing != null)
 			{
-				Popup pc = existing.GetComponent<Popup>();
-				return pc;
+				return existing.GetComponent<Popup>();
 			}
 
 			GameObject host = FindPopupHost();

@@ -109,8 +109,7 @@ public class UserModel {
   /// </summary>
   public int CurrentLevelNumber ()
   {
-    var ret = gameState.levelCompleted + 1 ;
-    return ret ;
+    return gameState.levelCompleted + 1 ;
   }
 
   public void UpdatePowerCells ()

@@ -22,8 +22,7 @@ public static class Utils
     if (GlobalConfig.debug) {
       Debug.Log("WWW SEND \nURL=" + url + " \nHEADERS= " + Utils.ToJson(headers)) ;
     }
-    var result = new WWW(url, null, headers) ;
-    return result ;
+    return new WWW(url, null, headers) ;
   }
 
   public static WWW wwwPost (string url)
@@ -55,8 +54,7 @@ public static class Utils
         headers.Add(key, headersIn[key]) ;
       }
     }
-    WWW result = new WWW(url, postData, headers) ;
-    return result ;
+    return new WWW(url, postData, headers) ;
   }
 
   public static void PrintWWW (WWW www)
