@@ -88,7 +88,7 @@ public class MoreTimePopupController : Popup {
       GameConnect.BuyExtender(
         "time",
         CurrentLevelModel.i.level.nextMoreTimeIdx)
-        .Done(cmdl1 => { 
+        .Done(li => { 
           Coola.TrackEvent(new VirtualPurchaseEvent(VirtualItem.time, time, cost));
           Coola.TrackEvent(new ExtenderOutcomeEvent("time", "chips"));
           ProcessBuy(time);

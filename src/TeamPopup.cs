@@ -185,31 +185,31 @@ public class TeamPopupController : Popup {
     /// </summary>
     public void ScrollToRelevantPlayer(List<PlayerModel> players) {
         TransitionController.i.transitionedOut.Done(()=>{
-            int index = 0, findex = 0, findex2 = -1, findex3 = -1, findex4 = -1;
+            int index = 0, scrollIndex = 0, completedIndex = -1, trainingIndex = -1, newIndex = -1;
             foreach (PlayerModel player in players) {
-                if (player.isNew && findex4 == -1) {
-                    findex4 = index;
+                if (player.isNew && newIndex == -1) {
+                    newIndex = index;
                 }
-                if (player.trainingActive && findex3 == -1) {
-                    findex3 = index;
+                if (player.trainingActive && trainingIndex == -1) {
+                    trainingIndex = index;
                 }
-                if (player.trainingCompleted && findex2 == -1) {
-                    findex2 = index;
+                if (player.trainingCompleted && completedIndex == -1) {
+                    completedIndex = index;
                 }
                 index++;
             }
-            if (findex4 > -1) {
-                findex = findex4;
-            } else if (findex3 > -1) {
-                findex = findex3;
-            } else if (findex2 > -1) {
-                findex = findex2;
+            if (newIndex > -1) {
+                scrollIndex = newIndex;
+            } else if (trainingIndex > -1) {
+                scrollIndex = trainingIndex;
+            } else if (completedIndex > -1) {
+                scrollIndex = completedIndex;
             } else {
-                findex = 0;
+                scrollIndex = 0;
             }
             LeanTween.value(gameObject, val => {
                 scroller.verticalNormalizedPosition = val;
-            }, 1, 1 - (float)findex / players.Count, 1f).setEase(LeanTweenType.easeInOutQuad).setDelay(0.3f);
+            }, 1, 1 - (float)scrollIndex / players.Count, 1f).setEase(LeanTweenType.easeInOutQuad).setDelay(0.3f);
         });
     }
 

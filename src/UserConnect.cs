@@ -81,12 +81,12 @@ public class UserConnect : MonoBehaviour
 	/// </summary>
 	private void UpdateSocials()
 	{
-		UserModel i = UserModel.i;
-		if (i.platforms == null)
+		UserModel user = UserModel.i;
+		if (user.platforms == null)
 		{
 			return;
 		}
-		foreach (PlatformModel platform in i.platforms)
+		foreach (PlatformModel platform in user.platforms)
 		{
 			if (platform.platform == "fb" && !socialUpdates.ContainsKey("fb"))
 			{
@@ -213,10 +213,10 @@ public class UserConnect : MonoBehaviour
 	/// </summary>
 	public static string ExtractFabToken()
 	{
-		string @string = PlayerPrefs.GetString("user");
-		if (@string != null && @string != string.Empty)
+		string storedUser = PlayerPrefs.GetString("user");
+		if (storedUser != null && storedUser != string.Empty)
 		{
-			UserModel userModel = JsonConvert.DeserializeObject<UserModel>(@string);
+			UserModel userModel = JsonConvert.DeserializeObject<UserModel>(storedUser);
 			return userModel.dramenoAccessToken;
 		}
 		return null;
@@ -379,9 +379,9 @@ public class UserConnect : MonoBehaviour
 		}
 		else
 		{
-			string value = Utils.LoadResourceJsonfile("Offline/user");
-			UserModel value2 = JsonConvert.DeserializeObject<UserModel>(value);
-			promise.Resolve(value2);
+			string json = Utils.LoadResourceJsonfile("Offline/user");
+			UserModel userModel = JsonConvert.DeserializeObject<UserModel>(json);
+			promise.Resolve(userModel);
 		}
 		return promise;
 	}
