@@ -238,9 +238,9 @@ public class DragAndShoot : MonoBehaviour
         }
     }
 
-    public void ProxyDrag(Vector2 mousePos, float dragStart)
+    public void ProxyDrag(Vector2 direction, float magnitude)
     {
-        Drag(mousePos, dragStart);
+        Drag(direction, magnitude);
     }
 
     /// <summary>

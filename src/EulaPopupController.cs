@@ -22,8 +22,8 @@ public class EulaPopupController : Popup
   {
     close.onClick.AddListener(Close);
     // Reads the TextAsset "Locales/eula-" plus the current locale from Resources.
-    var locale = Resources.Load("Locales/eula-" + UserModel.i.gameState.locale) as TextAsset;
-    textObj.text = locale.text;
+    var eula = Resources.Load("Locales/eula-" + UserModel.i.gameState.locale) as TextAsset;
+    textObj.text = eula.text;
   }
 
   // Update is called once per frame

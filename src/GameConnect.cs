@@ -68,8 +68,8 @@ public class GameConnect : MonoBehaviour {
 		} else {
 			// Offline seasons are read from a folder per team bundle; the other offline files are
 			// shared by all bundles.
-			string userjson = Utils.LoadResourceJsonfile("Offline/" + GlobalConfig.teamBundle + "/seasons");
-			SeasonsList sn = Utils.FromJson<SeasonsList>(userjson);
+			string seasonsjson = Utils.LoadResourceJsonfile("Offline/" + GlobalConfig.teamBundle + "/seasons");
+			SeasonsList sn = Utils.FromJson<SeasonsList>(seasonsjson);
 			promise.Resolve(sn);
 		}
 		return promise;
@@ -415,8 +415,8 @@ public class GameConnect : MonoBehaviour {
 		} else {
 			// The offline list is returned as loaded, without sorting or computing sale and bonus
 			// percentages.
-			string userjson = Utils.LoadResourceJsonfile("Offline/shopitems");
-			List<ShopItemModel> items = Utils.FromJson<List<ShopItemModel>>(userjson);
+			string itemsjson = Utils.LoadResourceJsonfile("Offline/shopitems");
+			List<ShopItemModel> items = Utils.FromJson<List<ShopItemModel>>(itemsjson);
 			promise.Resolve(items);
 		}
 		return promise;
@@ -492,8 +492,8 @@ public class GameConnect : MonoBehaviour {
 			if (!GlobalConfig.offline) {
 				i.StartCoroutine(i.CollectItemsReq(promise, items));
 			} else {
-				string userjson = Utils.LoadResourceJsonfile("Offline/collect");
-				LevelInteractionModel res = Utils.FromJson<LevelInteractionModel>(userjson);
+				string collectjson = Utils.LoadResourceJsonfile("Offline/collect");
+				LevelInteractionModel res = Utils.FromJson<LevelInteractionModel>(collectjson);
 				LevelInteractionProc(res);
 				promise.Resolve(res);
 			}

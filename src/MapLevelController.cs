@@ -116,35 +116,34 @@ public class MapLevelController : MonoBehaviour, IPointerClickHandler
     Vector3 viewInWorldPos = viewrt.TransformPoint(Vector3.zero);
     Vector3 viewInWorldEndPos = viewrt.TransformPoint(new Vector3(0, viewrt.sizeDelta.y, 0));
 
-    // Despite the name, this is the full viewport height; the 0.25 factors below mark its quarter
-    // bands.
-    float quadrant = viewInWorldEndPos.y - viewInWorldPos.y;
+    // The 0.25 factors below mark the viewport's quarter bands.
+    float viewHeight = viewInWorldEndPos.y - viewInWorldPos.y;
     // A level below the lower quarter line makes toMiddle negative, and one above the upper
     // quarter line makes toMiddle2 negative. Either case recentres the level.
-    float toMiddle = worldPos.y - (viewInWorldPos.y + quadrant * 0.25f);
-    float toMiddle2 = (viewInWorldEndPos.y - quadrant * 0.25f) - worldPos.y;
+    float toMiddle = worldPos.y - (viewInWorldPos.y + viewHeight * 0.25f);
+    float toMiddle2 = (viewInWorldEndPos.y - viewHeight * 0.25f) - worldPos.y;
     // Example: viewport from y=0 to y=8 and level at y=1 gives toMiddle = 1 - 2 = -1, delta = 1 -
-    // 4 = -3, so attempt = 3.
-    float delta = worldPos.y - (viewInWorldPos.y + quadrant * 0.5f);
-    float attempt = 0;
+    // 4 = -3, so shift = 3.
+    float delta = worldPos.y - (viewInWorldPos.y + viewHeight * 0.5f);
+    float shift = 0;
 
     if (toMiddle < 0) {
-      attempt = delta * -1;
+      shift = delta * -1;
     }
     else if (toMiddle2 < 0) {
-      attempt = delta * -1;
+      shift = delta * -1;
     }
 
     // Clamps the shift so content never leaves a gap at the bottom or the top of the viewport.
-    if (contentInWorldPos.y + attempt > viewInWorldPos.y) {
-      attempt = viewInWorldPos.y - contentInWorldPos.y;
+    if (contentInWorldPos.y + shift > viewInWorldPos.y) {
+      shift = viewInWorldPos.y - contentInWorldPos.y;
     }
-    else if (contentInWorldEndPos.y + attempt < viewInWorldEndPos.y) {
-      attempt = viewInWorldEndPos.y - contentInWorldEndPos.y;
+    else if (contentInWorldEndPos.y + shift < viewInWorldEndPos.y) {
+      shift = viewInWorldEndPos.y - contentInWorldEndPos.y;
     }
 
-    if (attempt != 0) {
-      Vector3 endPos = contentInWorldPos + new Vector3(0, attempt, 0);
+    if (shift != 0) {
+      Vector3 endPos = contentInWorldPos + new Vector3(0, shift, 0);
       Vector3 newPos = viewrt.InverseTransformPoint(endPos);
       // Saves the target so the map reopens at the same scroll after a scene change.
       MapController.currentContentPos = newPos;

@@ -26,8 +26,8 @@ namespace Slash.Unity.DataBind.Foundation.Setters
 	{
 		protected override void OnValueChanged( string prefab )
 		{
-			LayoutGroupItemsSetter hlg = GetComponent<LayoutGroupItemsSetter>();
-			hlg.Prefab = Resources.Load<GameObject>( "Prefabs/" + prefab );
+			LayoutGroupItemsSetter itemsSetter = GetComponent<LayoutGroupItemsSetter>();
+			itemsSetter.Prefab = Resources.Load<GameObject>( "Prefabs/" + prefab );
 		}
 	}
 }
