@@ -34,7 +34,7 @@ public class PopupController : MonoBehaviour
 			LeanTween.alpha(overlay.transform as RectTransform, 1f, 0.9f).setEase (LeanTweenType.easeInCubic);
 		// Content drops in to its local origin in 0.7 seconds while the overlay fades in over 0.9
 		// seconds.
-		return LeanTween.moveLocal(content, Vector3.zero, 0.7f).setEase (LeanTweenType.easeOutCubic);
+		return LeanTween.moveLocal(content, Vector3.zero, transitionSpeed).setEase (LeanTweenType.easeOutCubic);
 	}
 
 	public static LTDescr BounceOut(GameObject content, GameObject overlay)
@@ -43,7 +43,7 @@ public class PopupController : MonoBehaviour
 		if(overlay != null)
 		LeanTween.alpha(overlay.transform as RectTransform, 0f, 0.9f).setEase (LeanTweenType.easeInCubic);
 		// Content slides 2000 units up out of view; the hide completes after the 0.7 second move.
-		return LeanTween.moveLocal (content, new Vector3(0f, 2000f, 0f), 0.7f).setEase (LeanTweenType.easeInCubic);
+		return LeanTween.moveLocal (content, new Vector3(0f, 2000f, 0f), transitionSpeed).setEase (LeanTweenType.easeInCubic);
 	}
 
 	public void PlayTransitionSound()
