@@ -117,8 +117,7 @@ public class AudioCenter : MonoBehaviour
                 AudioCenter.i.bgAudioSource.volume = 0.0f;
             }
 
-            // Both on and off flags are kept so bindings can use either; these calls need
-            // StateCtxHolder.Ctx to exist already.
+            // Both on and off flags are kept so bindings can use either.
             StateCtxHolder.Ctx.SfxOn = true;
             StateCtxHolder.Ctx.SfxOff = false;
             StateCtxHolder.Ctx.MusicOn = true;

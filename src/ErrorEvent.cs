@@ -62,8 +62,8 @@ public class ErrorEvent : CoolaEvent
         {
             props.Add("error_data", Utils.ToJson(data));
         }
-        // Runs only after the event is actually sent, so a backlogged or skipped error never
-        // reaches Crashlytics.
+        // Runs only after the event is actually sent, so a skipped error (offline, or a tester's)
+        // never reaches Crashlytics.
         onTrack = p =>
         {
             Crashlytics.RecordCustomException(place, desc, stack);

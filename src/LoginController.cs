@@ -27,7 +27,7 @@ public class LoginController : MonoBehaviour {
 
 	/// <summary>
 	/// The button is disabled to block repeated taps and enabled again only if login fails. The
-	/// login callback hides the transition screen while the Facebook login UI is open.
+	/// fail callback also hides the transition screen when the Facebook login is cancelled or fails.
 	/// </summary>
 	void LoginFb(){
 		fb.interactable = false;

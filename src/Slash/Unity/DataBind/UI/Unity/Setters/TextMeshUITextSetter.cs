@@ -7,7 +7,7 @@ using Slash.Unity.DataBind.Foundation.Setters;
 namespace Slash.Unity.DataBind.UI.Unity.Setters
 {
     /// <summary>
-    /// Component to change the text of a Unity UI Text label. Requires a component of type TEXTMESHUI TextMeshUI.
+    /// Component to change the text of a Unity UI Text label. Requires a component of type TMPro.TextMeshProUGUI.
     /// </summary>
     [AddComponentMenu("Data Bind/UnityUI/Setters/[DB] TextMeshPro UI Text Setter (Unity)")]
     public class TextMeshUITextSetter : ComponentSingleSetter<TextMeshProUGUI, string>
