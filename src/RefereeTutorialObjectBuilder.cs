@@ -8,6 +8,7 @@ public class RefereeTutorialObjectBuilder : LevelObjectBuilder
 {
     bool shot = false;
     string tutorialId;
+    Action shotHandler;
     public TMPro.TextMeshPro text;
     public GameObject arrow;
 
@@ -30,17 +31,23 @@ public class RefereeTutorialObjectBuilder : LevelObjectBuilder
             text.text = Mgl.I18n.Instance.__("refereeTut");
             tutorialId = obj.GetStringProp("tutorialId");
             Scale(obj.scale);
+			// A shot within the first second has started the fade-out, so the delayed fade-in is
+			// skipped then.
 			LeanTween.delayedCall(1f, () =>
 			{
+				if (shot)
+				{
+					return;
+				}
 				LeanTween.alpha(arrow, 1f, 0.3f);
 				LeanTween.value(text.gameObject, (val) =>
 				{
 					text.faceColor = new Color(0f, 0f, 0f, val);
 				}, 0f, 1f, 0.3f);
 			});
-            // Static event, never unsubscribed; the shot flag limits the log and fade-out to the
-            // first shot.
-            ProxyDragAndShoot.onShoot += () =>
+            // Added to a static event and removed at destroy; the shot flag limits the log and
+            // fade-out to the first shot.
+            shotHandler = () =>
             {
                 if (!shot)
                 {
@@ -53,12 +60,18 @@ public class RefereeTutorialObjectBuilder : LevelObjectBuilder
                     }, 1f, 0f, 0.6f);
                 }
             };
+            ProxyDragAndShoot.onShoot += shotHandler;
         }
         catch (Exception e)
         {
-
+            Debug.LogError(e);
         }
         finally { }
+    }
+
+    void OnDestroy()
+    {
+        ProxyDragAndShoot.onShoot -= shotHandler;
     }
 
     public override LevelObjectModel exportModel(GameObject lvlObj)

@@ -195,7 +195,7 @@ public class LevelRulesTests
     {
         Level(1, 0);
         ProxyDragAndShoot.onShoot = RosterController.onOpen = GoalController.goalScoredAction = null;
-        foreach (string type in new[] { "OpponentTutorial", "RosterTutorial" })
+        foreach (string type in new[] { "OpponentTutorial", "RosterTutorial", "RefereeTutorial" })
         {
             var o = (GameObject)Object.Instantiate(Resources.Load("Prefabs/LevelObjects/" + type), Vector3.zero, Quaternion.identity);
             o.GetComponent<LevelObjectBuilder>().enhance(o, new LevelObjectModel(), null);
